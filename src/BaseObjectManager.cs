@@ -256,9 +256,7 @@ public class BaseObjectManager : MonoBehaviour
             stream.Close();
         }
         string[] datas = new string[(list.Count) + 1];
-        // The header has four labels, but each row writes five columns, starting with the Sort
-        // type.
-        datas[0] = "NameCN"+ "\t\t\t\t\t\t\t\t" + "Value" + "\t\t\t\t\t\t\t\t" + "NameEN" + "\t\t\t\t\t\t\t\t" + "ID";
+        datas[0] = "Type" + "\t\t\t" + "NameCN"+ "\t\t\t\t\t\t\t\t" + "Value" + "\t\t\t\t\t\t\t\t" + "NameEN" + "\t\t\t\t\t\t\t\t" + "ID";
         for (int i = 0; i < list.Count; i++)
         {
             var baseObj = list[i].GetComponent<BaseObject>();

@@ -162,6 +162,7 @@ public class Enemy : MonoBehaviour
 
         // Removed from the map list before destruction so the map holds no destroyed references.
         exploreMap.triggerEnemys.Remove(this);
+        TaskController.Instance.OnEnemyDead(this);
         
         //销毁
         Destroy(this.gameObject);

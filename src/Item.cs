@@ -128,7 +128,7 @@ public class Item : MonoBehaviour, IDropHandler
         ResetGridItem(true, newItem.showImg.sprite, count+string.Empty, newItem.resourceObj, newItem.completeImg.fillAmount, newItem.partObjIDStr);
     }
 
-    public void ResetGridItem(bool isCanUse, Sprite show, string count, GameObject obj, float complete, string parts)
+    public void ResetGridItem(bool isCanUse, Sprite show, string count, GameObject obj, float complete = 1, string parts = "")
     {
         if (isCanUse)
         {

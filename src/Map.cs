@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WUU;
+using DRADELIX;
 using UnityEngine.UI;
 using System.Collections;
 using System;

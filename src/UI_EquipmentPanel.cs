@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ExtensionMethods;
 using System;
 using DRADELIX;
 
@@ -211,7 +210,7 @@ public class UI_EquipmentPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Slots tagged "Night" add sight only during daylight and all other slots only at night; the
+    /// Slots tagged "Night" add sight only at night and all other slots only in daylight; the
     /// best weapon sight then scales the total.
     /// </summary>
     public float GetSightDistance()
@@ -221,11 +220,11 @@ public class UI_EquipmentPanel : MonoBehaviour
         {
             if (equipmentItems[i].resourceObj)
             {
-                if (TimeController.Instance.IsDaylight()&& equipmentItems[i].resourceObj.tag=="Night")
+                if (TimeController.Instance.IsDaylight() == false && equipmentItems[i].resourceObj.tag=="Night")
                 {
                     sight += equipmentItems[i].resourceObj.GetComponent<Equipment>().equipmentData.AdditionalSightDistance;
                 }
-                else if(TimeController.Instance.IsDaylight() == false && equipmentItems[i].resourceObj.tag != "Night")
+                else if(TimeController.Instance.IsDaylight() && equipmentItems[i].resourceObj.tag != "Night")
                 {
                     sight += equipmentItems[i].resourceObj.GetComponent<Equipment>().equipmentData.AdditionalSightDistance;
                 }

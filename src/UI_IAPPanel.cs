@@ -1,4 +1,3 @@
-using QFramework;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -73,7 +72,7 @@ public class UI_IAPPanel : MonoBehaviour
             {
 
                 IAPDatas[i].NameTxt.text = IAPDatas[i].NameCN;
-                if (OutputPlatform.controller.platform == Platform.CN)
+                if (OutputPlatform.controller.platform == OutputPlatform.PlatformType.TapTap)
                 {
                     IAPDatas[i].ValueTxt.text = IAPDatas[i].ValueCN;
                 }

@@ -91,10 +91,10 @@ public class UI_RemoldingWeaponsPanel : MonoBehaviour
                         weaponPartItems[1].ResetGridItem(true, partObj.GetComponent<SpriteRenderer>().sprite, "1", partObj, 1, string.Empty);
                         break;
                     case WeaponPart.Type.Stabilizer:
-                        weaponPartItems[2].ResetGridItem(true, partObj.GetComponent<SpriteRenderer>().sprite, "1", partObj, 1, string.Empty);
+                        weaponPartItems[3].ResetGridItem(true, partObj.GetComponent<SpriteRenderer>().sprite, "1", partObj, 1, string.Empty);
                         break;
                     case WeaponPart.Type.AmmoClip:
-                        weaponPartItems[3].ResetGridItem(true, partObj.GetComponent<SpriteRenderer>().sprite, "1", partObj, 1, string.Empty);
+                        weaponPartItems[2].ResetGridItem(true, partObj.GetComponent<SpriteRenderer>().sprite, "1", partObj, 1, string.Empty);
                         break;
                 }
             }

@@ -54,15 +54,13 @@ public class UI_TopPanel : MonoBehaviour {
 
             weatherTxt.text = WeatherController.Instance.GetWeatherPrint();
 
-            // The colours look swapped, since daylight uses nightDayColor; keep that pairing
-            // unless the colours are redefined.
             if (TimeController.Instance.IsDaylight())
             {
-                timeImg.color = nightDayColor;
+                timeImg.color = daytimeDayColor;
             }
             else
             {
-                timeImg.color = daytimeDayColor;
+                timeImg.color = nightDayColor;
             }
         }
     }

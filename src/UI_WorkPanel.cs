@@ -346,15 +346,10 @@ public class UI_WorkPanel : MonoBehaviour
     private void makeManual(ProductionManual.Manual manual)
     {
         //消耗背包中的消耗品
-        //加这一步判断是为了在“特殊物-生僵化液或者铸铁胆汁”能直接制作
+        //先消耗特殊物，再消耗普通制造物并生成制造物品
         if (manual.UseSpecialObject != null)
         {
-            // When the special object is consumed, the normal resources are skipped and nothing
-            // goes to the result slot; this lets the special item stand in for the whole recipe.
-            if (UI_GameCanvas.controller.BackpackPanel.ConsumeResourceByName(manual.UseSpecialObject.GetComponent<BaseObject>().ID, manual.SpecialConsume * makeCount))
-            {
-                return;
-            }
+            UI_GameCanvas.controller.BackpackPanel.ConsumeResourceByName(manual.UseSpecialObject.GetComponent<BaseObject>().ID, manual.SpecialConsume * makeCount);
         }
 
 

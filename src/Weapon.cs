@@ -148,7 +148,7 @@ public class Weapon : MonoBehaviour
     /// 获取武器的数据
     /// </summary>
     /// <returns></returns>
-    public string GetWeaponData(string partDataStr)
+    public string GetWeaponData(string partDataStr = "")
     {
         ForPartData data = GetCompleteWeaponData(partDataStr, false);
 

@@ -9,7 +9,7 @@ public class WeaponPart : MonoBehaviour
     {
         Sight = 1, //瞄准具
         Indicator = 2,//指示器
-        Stabilizer = 3,//稳定器
+        Stabilizer = 8,//稳定器
         AmmoClip = 4,//弹夹
     }
 
@@ -117,14 +117,13 @@ public class WeaponPart : MonoBehaviour
     }
 
     /// <summary>
-    /// Untagged parts always work. As written, a "Night" tag is active in daylight and a "Day" tag
-    /// at night.
+    /// Untagged parts always work. A "Night" part works at night and a "Day" part in daylight.
     /// </summary>
     private bool isPartCanUseByTime()
     {
         if (this.gameObject.tag == "Night"|| this.gameObject.tag == "Day")
         {
-            if ((DRADELIX.SingletonMonoBehaviour<TimeController>.Instance.IsDaylight() == true && this.gameObject.tag == "Night") || DRADELIX.SingletonMonoBehaviour<TimeController>.Instance.IsDaylight() == false && this.gameObject.tag == "Day")
+            if ((DRADELIX.SingletonMonoBehaviour<TimeController>.Instance.IsDaylight() == true && this.gameObject.tag == "Day") || DRADELIX.SingletonMonoBehaviour<TimeController>.Instance.IsDaylight() == false && this.gameObject.tag == "Night")
             {
                 return true;
             }

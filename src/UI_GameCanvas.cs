@@ -1,0 +1,217 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DRADELIX;
+
+/// <summary>
+/// 游戏画布：保存各个面板，管理遮罩、提示、移动停止按钮和世界地图的位置。
+/// </summary>
+public class UI_GameCanvas : MonoBehaviour
+{
+    public static UI_GameCanvas controller;
+
+    [Header("Panel")]
+    public UI_SupplyPanel SupplyPanel;
+    public UI_ExplorePanel ExporePanel;
+    public UI_EquipmentPanel EquipmentPanel;
+    public UI_BackpackPanel BackpackPanel;
+    public UI_MapExplainPanel MapExplainPanel;
+    public UI_OverPanel OverPanel;
+    public UI_ToBeFoundPanel ToBeFoundPanel;
+    public UI_TeachingPanel TeachingPanel;
+    public UI_TopPanel TopPanel;
+    public UI_ClickContinue ClickPanel;
+    public UI_TaskPanel TaskPanel;
+    public UI_PlatePanel PlatePanel;
+    public UI_IAPPanel IAPPanel;
+    public UI_GivePanel GivePanel;
+    public UI_SettingPanel SettingPanel;
+    public UI_DogPanel DogPanel;
+
+    [Space(10)]
+    [Header("Sound")]
+    public AudioClip runSound;
+    public AudioClip vechileSound;
+
+    [Space(10)]
+    [Header("Black Panel")]
+    public GameObject blackPanel;
+    public GameObject blackCtrlPanel;
+    public GameObject blackGameCtrlPanel;
+
+    [Space(10)]
+    [Header("Prompt")]
+    public GameObject promptObj;
+    public Text promptTxt;
+    public GameObject playerStatePromptObj;
+    public Text playerStatePromptTxt;
+
+    [Space(10)]
+    [Header("World Map")]
+    public Transform mapMoveTF;
+    public Button stopMoveBtn;
+    public GameObject vehicleStateObj;
+    public Button dogHouseBtn;
+
+    void Awake()
+    {
+        controller = this;
+        stopMoveBtn.onClick.AddListener(() => { CareerController.Instance.people.StopMoveToMap(); });
+        dogHouseBtn.onClick.AddListener(() => { DogPanel.OnDogHouseClick(); });
+    }
+
+    void Start()
+    {
+        //读取屏幕亮度
+        SettingPanel.ResetGameColor();
+    }
+
+    #region 遮罩
+    public void OnOpenBlackPanel()
+    {
+        blackPanel.SetActive(true);
+    }
+
+    public void OnCloseBlackPanel()
+    {
+        blackPanel.SetActive(false);
+    }
+
+    public void OnOpenBlackCtrlPanel()
+    {
+        blackCtrlPanel.SetActive(true);
+    }
+
+    public void OnCloseBlackCtrlPanel()
+    {
+        blackCtrlPanel.SetActive(false);
+    }
+
+    public void OnOpenBlackGameCtrlPanel()
+    {
+        blackGameCtrlPanel.SetActive(true);
+    }
+
+    public void OnCloseBlackGameCtrlPanel()
+    {
+        blackGameCtrlPanel.SetActive(false);
+    }
+    #endregion
+
+    #region 提示
+    //显示提示，2秒后隐藏
+    private void showPrompt(string cn, string en)
+    {
+        promptTxt.text = LocalizationManager.instance.IsChinese() ? cn : en;
+        promptObj.SetActive(true);
+        promptShowCount++;
+        Invoke("hidePrompt", 2f);
+    }
+
+    private int promptShowCount;
+
+    private void hidePrompt()
+    {
+        // 只有最后一次显示的提示会被隐藏
+        promptShowCount--;
+        if (promptShowCount <= 0)
+        {
+            promptShowCount = 0;
+            promptObj.SetActive(false);
+        }
+    }
+
+    public void OnOpenBrokenPrompt(string text)
+    {
+        showPrompt(text, text);
+    }
+
+    public void HideBrokenPrompt()
+    {
+        promptObj.SetActive(false);
+    }
+
+    public void OnShowPlayerStatePrompt()
+    {
+        playerStatePromptObj.SetActive(true);
+        playerStatePromptTxt.text = LocalizationManager.instance.IsChinese() ? "身体状况很差，注意补充食物和水" : "You are in bad shape, eat and drink";
+    }
+
+    public void OnClosePlayerStatePrompt()
+    {
+        playerStatePromptObj.SetActive(false);
+    }
+
+    public void OnOpenUseResurrectionPrompt()
+    {
+        showPrompt("使用了复活道具，你活了下来", "A resurrection item was used, you survived");
+    }
+
+    public void OnOpenNoCtrlPrompt()
+    {
+        showPrompt("现在不能进行这个操作", "You can not do that now");
+    }
+
+    public void HideNoCtrlPrompt()
+    {
+        promptObj.SetActive(false);
+    }
+
+    public void OnOpenNoGasPrompt()
+    {
+        showPrompt("没有油了，车停了下来", "Out of gas, the vehicle stopped");
+    }
+
+    public void OnOpenFailIAPPrompt()
+    {
+        showPrompt("购买失败", "Purchase failed");
+    }
+
+    public void OnOpenNoAdsPrompt()
+    {
+        showPrompt("暂时没有广告", "No ads for now");
+    }
+
+    public void OnOpenPutKeyVehiclePrompt()
+    {
+        showPrompt("请把车钥匙放回背包", "Put the vehicle key in the backpack");
+    }
+    #endregion
+
+    #region 世界地图
+    public void ShowStopMoveBtn()
+    {
+        stopMoveBtn.gameObject.SetActive(true);
+    }
+
+    public void HideStopMoveBtn()
+    {
+        stopMoveBtn.gameObject.SetActive(false);
+    }
+
+    public void ResetVehivleState(bool isShow)
+    {
+        vehicleStateObj.SetActive(isShow);
+    }
+
+    public void ResetDogHouseState(bool isShow)
+    {
+        dogHouseBtn.gameObject.SetActive(isShow);
+    }
+
+    public Vector3 GetMapMove()
+    {
+        return mapMoveTF.localPosition;
+    }
+
+    public void SetMapMove(Vector3 position)
+    {
+        mapMoveTF.localPosition = position;
+    }
+
+    //地图以玩家为中心
+    public void OnLocationClick()
+    {
+        mapMoveTF.localPosition = -CareerController.Instance.people.transform.localPosition;
+    }
+    #endregion
+}
