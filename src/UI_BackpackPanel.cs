@@ -48,6 +48,10 @@ public class UI_BackpackPanel : MonoBehaviour
             items[i].ResetGridItem(true);
             items[i].ResetGridItem(DataManager.Instance.GetBackpackItemData(i));
         }
+        useBtn.onClick.AddListener(OnUseClick);
+        splitBtn.onClick.AddListener(OnSplitClick);
+        breakBtn.onClick.AddListener(OnBreakUpClick);
+        refitBtn.onClick.AddListener(OnRefitClick);
         resetSelectBtns();
     }
 
@@ -278,6 +282,12 @@ public class UI_BackpackPanel : MonoBehaviour
 
     public void ResetBackpackUseData()
     {
+        //选中的格子被拖空或锁定时取消选中
+        if (selectItem != null && selectItem.resourceObj == null)
+        {
+            selectItem = null;
+        }
+        resetSelectBtns();
         var people = CareerController.Instance.people;
         if (people == null)
         {
@@ -362,9 +372,19 @@ public class UI_BackpackPanel : MonoBehaviour
         ResetBackpackUseData();
     }
 
+    //取出一个，用完的格子先清空，使用后产生的物品可以放进去
     private void reduceSelectItem()
     {
-        selectItem.ResetGridItem(selectItem, float.Parse(selectItem.countTxt.text) - 1);
+        float count = float.Parse(selectItem.countTxt.text) - 1;
+        if (count > 0)
+        {
+            selectItem.ResetGridItem(selectItem, count);
+        }
+        else
+        {
+            selectItem.ResetGridItem(true);
+            selectItem = null;
+        }
     }
 
     public void OnSplitClick()

@@ -183,6 +183,7 @@ namespace Host
             naturals.Add(Prefab("Wheat", "Wheat", "小麦", Sort.Type.Foods, 0.2f, 3));
 
             var radio = Prefab("OldRadio", "Old Radio", "旧收音机", Sort.Type.Machine, 1, 5, true, 10);
+            radio.GetComponent<BaseObject>().IsComplete = true; // worn radios give half when broken up
             var breakUp = radio.AddComponent<BreakUp>();
             breakUp.breakUpData = new[] { new BreakUp.Data { ProduceObject = prefabs["Iron"], Count = 2 }, new BreakUp.Data { ProduceObject = prefabs["Cloth"], Count = 1 } };
             breakUp.limetBreakCount = 2;
