@@ -26,6 +26,7 @@ namespace Host
             SceneManager.RegisterScene(SceneName, scene.Build);
             SceneManager.LoadScene(SceneName);
             EngineLoop.Run(0);
+            Tap(); // Unity runs the scene's Start before any input
         }
 
         /// <summary>Ends the run: saves PlayerPrefs as the engine does on exit.</summary>
