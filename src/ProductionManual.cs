@@ -20,7 +20,7 @@ public class ProductionManual : SingletonMonoBehaviour<ProductionManual>
         public GameObject ProduceObject;
         public int ProduceCount = 1;
         public NeedResource[] NeedResources;
-        [Tooltip("可以代替配方的特殊物品")]
+        [Tooltip("配方另外需要的特殊物品，每次制作消耗 SpecialConsume 个")]
         public GameObject UseSpecialObject;
         public float SpecialConsume = 1;
     }

@@ -405,9 +405,7 @@ public class UI_WorkPanel : MonoBehaviour
         //先对特殊物做判断
         if (manual.UseSpecialObject != null)
         {
-            // The special object is only checked for one unit, though makeManual consumes
-            // SpecialConsume * makeCount.
-            if (UI_GameCanvas.controller.BackpackPanel.IsHaveTheResource(manual.UseSpecialObject.GetComponent<BaseObject>().ID, 1, false))
+            if (UI_GameCanvas.controller.BackpackPanel.IsHaveTheResource(manual.UseSpecialObject.GetComponent<BaseObject>().ID, manual.SpecialConsume * makeCount, false))
             {
                 if (isChinese)
                     text += manual.UseSpecialObject.GetComponent<BaseObject>().NameCN + ",";
