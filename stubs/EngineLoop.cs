@@ -47,7 +47,7 @@ namespace UnityEngine
             get
             {
                 if (waitFor != null) return waitFor.done;
-                return Time.frameCount >= resumeFrame && Time.time >= resumeAt;
+                return Time.frameCount >= resumeFrame && Time.time >= resumeAt - EngineLoop.Epsilon;
             }
         }
 
@@ -71,6 +71,8 @@ namespace UnityEngine
     public static class EngineLoop
     {
         public const float RealStep = 0.02f;
+        internal const float Epsilon = 1E-04f;
+        private static double time, realTime;
         internal static bool loading;
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -93,10 +95,31 @@ namespace UnityEngine
             EndOfFrame();
         }
 
+        /// <summary>Host-only: a new run of the game starts its clocks at 0, with nothing scheduled.</summary>
+        public static void Restart()
+        {
+            Reset();
+            time = realTime = 0;
+            Time.time = Time.realtimeSinceStartup = Time.deltaTime = 0;
+            Time.frameCount = 0;
+            Time.timeScale = 1;
+        }
+
         /// <summary>Calls action once this much real time has passed (native SDK answers).</summary>
         internal static void AfterRealTime(float seconds, Action action)
         {
             realTimeQueue.Add((Time.realtimeSinceStartup + seconds, action));
+        }
+
+        /// <summary>As in Unity, an exception in a script is logged and the frame goes on.</summary>
+        private static void Guard(Action action)
+        {
+            try { action(); }
+            catch (Exception e)
+            {
+                while (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                Console.Error.WriteLine("Exception: " + e.Message + "\n" + e.StackTrace);
+            }
         }
 
         private static bool Live(MonoBehaviour mb)
@@ -107,37 +130,39 @@ namespace UnityEngine
         private static void Frame()
         {
             Time.frameCount++;
-            Time.realtimeSinceStartup += RealStep;
+            realTime += RealStep;
+            time += (double)RealStep * Time.timeScale;
+            Time.realtimeSinceStartup = (float)realTime;
             Time.deltaTime = RealStep * Time.timeScale;
-            Time.time += Time.deltaTime;
+            Time.time = (float)time;
 
             foreach (var mb in behaviours.ToArray())
                 if (!mb.started && mb.enabled && Live(mb))
                 {
                     mb.started = true;
-                    Lifecycle.Call(mb, "Start");
+                    Guard(() => Lifecycle.Call(mb, "Start"));
                 }
             foreach (var mb in behaviours.ToArray())
-                if (mb.started && mb.enabled && Live(mb)) Lifecycle.Call(mb, "Update");
+                if (mb.started && mb.enabled && Live(mb)) Guard(() => Lifecycle.Call(mb, "Update"));
 
             foreach (var co in coroutines.ToArray())
-                if (!co.done && co.Ready) co.Step();
+                if (!co.done && co.Ready) Guard(co.Step);
             coroutines.RemoveAll(c => c.done);
 
             foreach (var inv in invokes.ToArray())
-                if (Time.time >= inv.at)
+                if (Time.time >= inv.at - Epsilon)
                 {
                     invokes.Remove(inv);
                     if (inv.owner.destroyed) continue;
                     var m = Lifecycle.FindMethod(inv.owner.GetType(), inv.method);
-                    if (m != null) m.Invoke(inv.owner, null);
+                    if (m != null) Guard(() => m.Invoke(inv.owner, null));
                 }
 
             foreach (var item in realTimeQueue.ToArray())
-                if (Time.realtimeSinceStartup >= item.at)
+                if (Time.realtimeSinceStartup >= item.at - Epsilon)
                 {
                     realTimeQueue.Remove(item);
-                    item.action();
+                    Guard(item.action);
                 }
             EndOfFrame();
         }

@@ -21,6 +21,7 @@ namespace Host
         public Shell()
         {
             Application.ResetQuit();
+            EngineLoop.Restart();
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Output"));
             var scene = new Scene();
             SceneManager.RegisterScene(SceneName, scene.Build);
