@@ -98,16 +98,18 @@ public class UI_GameCanvas : MonoBehaviour
     #endregion
 
     #region 提示
+    private int promptShowCount;
+    private string promptKind; //当前显示的提示种类
+
     //显示提示，2秒后隐藏
-    private void showPrompt(string cn, string en)
+    private void showPrompt(string kind, string cn, string en)
     {
         promptTxt.text = LocalizationManager.instance.IsChinese() ? cn : en;
+        promptKind = kind;
         promptObj.SetActive(true);
         promptShowCount++;
         Invoke("hidePrompt", 2f);
     }
-
-    private int promptShowCount;
 
     private void hidePrompt()
     {
@@ -120,14 +122,23 @@ public class UI_GameCanvas : MonoBehaviour
         }
     }
 
+    //只隐藏这一种提示，其他提示（如没油）继续显示
+    private void hidePromptKind(string kind)
+    {
+        if (promptKind == kind)
+        {
+            promptObj.SetActive(false);
+        }
+    }
+
     public void OnOpenBrokenPrompt(string text)
     {
-        showPrompt(text, text);
+        showPrompt("Broken", text, text);
     }
 
     public void HideBrokenPrompt()
     {
-        promptObj.SetActive(false);
+        hidePromptKind("Broken");
     }
 
     public void OnShowPlayerStatePrompt()
@@ -143,37 +154,37 @@ public class UI_GameCanvas : MonoBehaviour
 
     public void OnOpenUseResurrectionPrompt()
     {
-        showPrompt("使用了复活道具，你活了下来", "A resurrection item was used, you survived");
+        showPrompt("Resurrection", "使用了复活道具，你活了下来", "A resurrection item was used, you survived");
     }
 
     public void OnOpenNoCtrlPrompt()
     {
-        showPrompt("现在不能进行这个操作", "You can not do that now");
+        showPrompt("NoCtrl", "现在不能进行这个操作", "You can not do that now");
     }
 
     public void HideNoCtrlPrompt()
     {
-        promptObj.SetActive(false);
+        hidePromptKind("NoCtrl");
     }
 
     public void OnOpenNoGasPrompt()
     {
-        showPrompt("没有油了，车停了下来", "Out of gas, the vehicle stopped");
+        showPrompt("NoGas", "没有油了，车停了下来", "Out of gas, the vehicle stopped");
     }
 
     public void OnOpenFailIAPPrompt()
     {
-        showPrompt("购买失败", "Purchase failed");
+        showPrompt("FailIAP", "购买失败", "Purchase failed");
     }
 
     public void OnOpenNoAdsPrompt()
     {
-        showPrompt("暂时没有广告", "No ads for now");
+        showPrompt("NoAds", "暂时没有广告", "No ads for now");
     }
 
     public void OnOpenPutKeyVehiclePrompt()
     {
-        showPrompt("请把车钥匙放回背包", "Put the vehicle key in the backpack");
+        showPrompt("PutKey", "请把车钥匙放回背包", "Put the vehicle key in the backpack");
     }
     #endregion
 
