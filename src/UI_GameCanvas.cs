@@ -57,6 +57,7 @@ public class UI_GameCanvas : MonoBehaviour
         controller = this;
         stopMoveBtn.onClick.AddListener(() => { CareerController.Instance.people.StopMoveToMap(); });
         dogHouseBtn.onClick.AddListener(() => { DogPanel.OnDogHouseClick(); });
+        vehicleStateObj.GetComponent<Button>().onClick.AddListener(OnVehicleStateClick);
     }
 
     void Start()
@@ -146,14 +147,21 @@ public class UI_GameCanvas : MonoBehaviour
         showPrompt("使用了复活道具，你活了下来", "A resurrection item was used, you survived");
     }
 
+    private const string noCtrlCN = "现在不能进行这个操作";
+    private const string noCtrlEN = "You can not do that now";
+
     public void OnOpenNoCtrlPrompt()
     {
-        showPrompt("现在不能进行这个操作", "You can not do that now");
+        showPrompt(noCtrlCN, noCtrlEN);
     }
 
     public void HideNoCtrlPrompt()
     {
-        promptObj.SetActive(false);
+        // 只隐藏"不能操作"的提示，移动结束时的没油等提示保留
+        if (promptTxt.text == (LocalizationManager.instance.IsChinese() ? noCtrlCN : noCtrlEN))
+        {
+            promptObj.SetActive(false);
+        }
     }
 
     public void OnOpenNoGasPrompt()
@@ -191,6 +199,18 @@ public class UI_GameCanvas : MonoBehaviour
     public void ResetVehivleState(bool isShow)
     {
         vehicleStateObj.SetActive(isShow);
+    }
+
+    //驾驶中点击载具状态，打开正在驾驶的载具的储物箱
+    public void OnVehicleStateClick()
+    {
+        Map vehicleMap = CareerController.Instance.people.GetPeopleVehicleMap();
+        if (vehicleMap == null || !CareerController.Instance.people.IsCanOperation())
+        {
+            return;
+        }
+        ToBeFoundPanel.ShowDepositResources(vehicleMap);
+        BackpackPanel.OnOpenBackpackPanel(false);
     }
 
     public void ResetDogHouseState(bool isShow)

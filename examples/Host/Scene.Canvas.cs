@@ -278,11 +278,12 @@ namespace Host
             sleep.sleepTimeSlider.maxValue = 12;
             sleep.sleepTimeSlider.value = 1;
             sleep.sleepStateObj.SetActive(false);
-            Panel<UI_ModifyHousePanel>(root, "ModifyHousePanel", true, p =>
+            var modifyHouse = Panel<UI_ModifyHousePanel>(root, "ModifyHousePanel", true, p =>
             {
                 p.modifyHouseNamePanel = Child(p.gameObject, "modifyHouseNamePanel", false);
                 p.houseNameIF = Add<InputField>(p.modifyHouseNamePanel, "houseNameIF");
             });
+            explain.modifyBtnObj.GetComponent<Button>().onClick.AddListener(modifyHouse.OnShowHouseNameClick);
 
             canvas = root.AddComponent<UI_GameCanvas>();
             canvas.SupplyPanel = supply;
@@ -309,7 +310,7 @@ namespace Host
             canvas.playerStatePromptTxt = Add<Text>(canvas.playerStatePromptObj, "playerStatePromptTxt");
             canvas.stopMoveBtn = Add<Button>(root, "stopMoveBtn", false);
             Label(canvas.stopMoveBtn.gameObject, "stopTxt", L("停止", "Stop"));
-            canvas.vehicleStateObj = Child(root, "vehicleStateObj", false);
+            canvas.vehicleStateObj = Add<Button>(root, "vehicleStateObj", false).gameObject;
             Label(canvas.vehicleStateObj, "vehicleTxt", L("驾驶中", "Driving"));
             canvas.dogHouseBtn = Add<Button>(root, "dogHouseBtn", false);
             Label(canvas.dogHouseBtn.gameObject, "dogHouseTxt", L("狗窝", "Dog house"));

@@ -65,7 +65,7 @@ namespace Host
             EngineLoop.Run(EngineLoop.RealStep);
         }
 
-        /// <summary>A path of names from a root; a name also matches the game's "name_index".</summary>
+        /// <summary>A path of names from a root; a name also matches the game's "name_index", and "name[n]" picks the n-th of that name.</summary>
         public static GameObject Find(string path)
         {
             var names = path.Trim('/').Split('/');
@@ -75,9 +75,13 @@ namespace Host
                 var t = root.transform;
                 for (int i = 1; i < names.Length && t != null; i++)
                 {
+                    // "name[n]": the n-th child of that name (rows made from one prefab share it)
+                    string name = names[i];
+                    int index = 0, open = name.LastIndexOf('[');
+                    if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out index)) name = name.Substring(0, open);
                     Transform next = null;
                     for (int c = 0; c < t.childCount; c++)
-                        if (Matches(t.GetChild(c).gameObject, names[i])) { next = t.GetChild(c); break; }
+                        if (Matches(t.GetChild(c).gameObject, name) && index-- == 0) { next = t.GetChild(c); break; }
                     t = next;
                 }
                 if (t != null) return t.gameObject;
