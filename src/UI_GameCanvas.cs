@@ -57,6 +57,7 @@ public class UI_GameCanvas : MonoBehaviour
         controller = this;
         stopMoveBtn.onClick.AddListener(() => { CareerController.Instance.people.StopMoveToMap(); });
         dogHouseBtn.onClick.AddListener(() => { DogPanel.OnDogHouseClick(); });
+        vehicleStateObj.GetComponent<Button>().onClick.AddListener(OnVehicleStateClick);
     }
 
     void Start()
@@ -202,6 +203,18 @@ public class UI_GameCanvas : MonoBehaviour
     public void ResetVehivleState(bool isShow)
     {
         vehicleStateObj.SetActive(isShow);
+    }
+
+    //驾驶中点击载具状态，打开正在驾驶的载具的储物箱
+    public void OnVehicleStateClick()
+    {
+        Map vehicleMap = CareerController.Instance.people.GetPeopleVehicleMap();
+        if (vehicleMap == null || !CareerController.Instance.people.IsCanOperation())
+        {
+            return;
+        }
+        ToBeFoundPanel.ShowDepositResources(vehicleMap);
+        BackpackPanel.OnOpenBackpackPanel(false);
     }
 
     public void ResetDogHouseState(bool isShow)
