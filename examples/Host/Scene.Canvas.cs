@@ -176,6 +176,7 @@ namespace Host
                 p.exploreTimeObj = Child(p.gameObject, "exploreTimeObj");
                 p.exploreTimeTxt = Add<Text>(p.exploreTimeObj, "exploreTimeTxt");
             });
+            explain.targetFlagObj.transform.SetParent(root.transform, false);
             explain.targetFlagObj.SetActive(false);
 
             var explore = Panel<UI_ExplorePanel>(root, "ExporePanel", false, p =>

@@ -190,7 +190,7 @@ namespace Host
             tools.Add(radio);
             tools.Add(Prefab("Toolbox", "Toolbox", "工具箱", Sort.Type.Tools, 2, 15, false));
 
-            equipments.Add(Equip("Cap", "Cap", "帽子", Sort.Type.Hats, Equipment.Type.Hat, 2, 5));
+            equipments.Add(Equip("Cap", "Cap", "帽子", Sort.Type.Hats, Equipment.Type.Hat, 2, 5, 0, 0, 1));
             equipments.Add(Equip("Jacket", "Jacket", "夹克", Sort.Type.Clothes, Equipment.Type.Clothes, 3, 15));
             equipments.Add(Equip("Jeans", "Jeans", "牛仔裤", Sort.Type.Trousers, Equipment.Type.Trousers, 2, 8));
             equipments.Add(Equip("Sneakers", "Sneakers", "运动鞋", Sort.Type.Shose, Equipment.Type.Shoes, 1, 2, 0, 1));
@@ -205,14 +205,16 @@ namespace Host
             weapons.Add(Gun("Rifle", "Rifle", "步枪", Sort.Type.Assault, Weapon.Type.PrimaryWeapon, 40, 1.5f, 15, "RifleAmmo", WeaponPart.Type.Sight | WeaponPart.Type.Indicator));
 
             parts.Add(Part("RedDot", "Red Dot", "红点瞄准镜", WeaponPart.Type.Sight, 0.05f, 0, 0.1f, 0.1f));
+            parts[parts.Count - 1].tag = "Day";
             parts.Add(Part("Laser", "Laser", "激光指示器", WeaponPart.Type.Indicator, 0, 0, 0.1f, 0));
+            parts[parts.Count - 1].tag = "Night";
             parts.Add(Part("ExtendedClip", "Extended Clip", "扩容弹夹", WeaponPart.Type.AmmoClip, 0, 0.1f, 0, 0));
             parts.Add(Part("Compensator", "Compensator", "枪口补偿器", WeaponPart.Type.Stabilizer, 0.1f, 0, 0, 0));
 
             var zombie = GameObject.CreateAsset("Zombie");
             zombie.AddComponent<Enemy>().enemyData = new Enemy.Data
             {
-                Name = "Zombie", NameCN = "僵尸", HP = 40, Defense = 2, Attack = 15, MoveSpeed = 1.2f, AttackDistance = 1, AttackInterval = 3,
+                Name = "Zombie", NameCN = "僵尸", HP = 60, Defense = 2, Attack = 15, MoveSpeed = 1.2f, AttackDistance = 0.5f, AttackInterval = 3,
                 DropResources = new[] { new Enemy.DropResource { dropObj = prefabs["Cloth"], count = 1, probability = 1 } }
             };
             prefabs["Zombie"] = zombie;
