@@ -69,7 +69,7 @@ namespace Host
             var world = Child(null, "World");
             canvas.mapMoveTF = world.transform;
 
-            var chef = Character(world, "Chef", new People.Data { Cooking = 1, Lucky = 2, BackpackCount = 6 }, ("Can", 3), ("Water", 2), ("RawMeat", 2), ("Knife", 1));
+            var chef = Character(world, "Chef", new People.Data { Cooking = 1, Lucky = 2 }, ("Can", 3), ("Water", 2));
             var worker = Character(world, "Worker", new People.Data { Make = 3, Break = 1, Escape = 5, BackpackCount = 6 }, ("Wood", 5), ("Iron", 4), ("Water", 1));
             career.characterObjs = new[] { chef, worker };
             audio.soundAudios = new[] { chef.GetComponent<AudioSource>(), worker.GetComponent<AudioSource>() }.Concat(audio.soundAudios).ToArray();

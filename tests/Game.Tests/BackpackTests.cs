@@ -40,7 +40,7 @@ namespace Game.Tests
             var g = Game(("KEY_HP", 50f), ("KEY_SATIETY", 50f), ("KEY_THIRSTY", 50f), ("KEY_ADDITIONAL_STATUS", 4), Knapsack,
                 ("KEY_BACKPACK_0", "Can,1,1,"), ("KEY_BACKPACK_1", "RawMeat,1,1,"), ("KEY_BACKPACK_2", "Bandage,2,1,"),
                 ("KEY_BACKPACK_3", "Cap,1,1,"), ("KEY_BACKPACK_4", "Pistol,1,1,Compensator"), ("KEY_BACKPACK_5", "RedDot,1,1,"));
-            string[] infos = { "Satiety:20 | Thirsty:5", "Need to be cooked", "HP:20 | Relieve Statue:Hemorrhage", "Defense:2 | Warm:5", "Attack:33 | Interval:1 | Distance:10", "Attack:5%" };
+            string[] infos = { "Satiety:20 | Thirsty:5", "Need to be cooked", "HP:20 | Relieve Statue:Hemorrhage", "Defense:2 | Warm:5 | Sight Distance:1", "Attack:33 | Interval:1 | Distance:10", "Attack:5%" };
             for (int i = 0; i < infos.Length; i++)
             {
                 g.Run("click " + B + " OnItemLongClick " + B + "Item" + i);
@@ -118,7 +118,7 @@ namespace Game.Tests
                 ("KEY_BACKPACK_0", "Knapsack,1,1,"), ("KEY_BACKPACK_1", "Can,2,1,"));
             Assert.Equal(new[] { "Ann", "35", "12", "5", "7" }, new[] { "nameTxt", "attackTxt", "defenseTxt", "moveSpeedTxt", "goodEvilTxt" }.Select(t => g.Text(E + t)));
             g.Run("click " + E + " ShowItemInfo " + E + "HatItem");
-            Assert.Equal("Defense:2 | Warm:5 | ", g.Text(E + "itemInfoObj/itemInfoTxt"));
+            Assert.Equal("Defense:2 | Warm:5 | Sight Distance:1 | ", g.Text(E + "itemInfoObj/itemInfoTxt"));
 
             Select(g, 0, "useBtn");
             Assert.Equal(new[] { "", "Can,2", "", "", "", "", "locked" }, Enumerable.Range(0, 7).Select(At));

@@ -150,7 +150,7 @@ namespace Game.Tests
             string output = Path.Combine(Application.dataPath, "Output");
             game.Run("click OutputEmemy OutputData");
             var enemy = File.ReadAllLines(Path.Combine(output, "Enemy.txt"));
-            Assert.Equal("40 2 15 1.2 1 3 0  Zombie", enemy[1]);
+            Assert.Equal("60 2 15 1.2 0.5 3 0  Zombie", enemy[1]);
             enemy[1] = "55 2 15 1.2 1 3 0.5  Zombie";
             File.WriteAllLines(Path.Combine(output, "Enemy.txt"), enemy);
             game.Run("click OutputEmemy ResetData", "click OutputEquipment OutputData");
@@ -158,8 +158,8 @@ namespace Game.Tests
             Assert.Equal((55f, 0.5f), (zombie.HP, zombie.PeopleAdditionalProbability));
 
             var gear = File.ReadAllLines(Path.Combine(output, "Equipment.txt"));
-            Assert.Equal("2 5 0 0 0 Hat Cap", gear[1]);
-            gear[1] = "4 5 1 0 0 Hat Cap";
+            Assert.Equal("2 5 0 0 1 Hat Cap", gear[1]);
+            gear[1] = "4 5 1 0 1 Hat Cap";
             File.WriteAllLines(Path.Combine(output, "Equipment.txt"), gear);
             game.Run("click OutputEquipment ResetData", "click OutputEmemy OutputDataOnlyShow", "click OutputEquipment OutputDataOnlyShow");
             var cap = game.Get<OutputEquipment>("OutputEquipment").prefabs[0].GetComponent<Equipment>().equipmentData;

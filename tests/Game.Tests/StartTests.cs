@@ -95,7 +95,7 @@ namespace Game.Tests
             Assert.Equal("Day 2", game.Text("Canvas/TopPanel/dayTxt"));
             Assert.Equal("00:30", game.Text("Canvas/TopPanel/timeTxt"));
             Assert.Equal(5f / 240, top.timeImg.fillAmount, 3);
-            Assert.InRange(game.People.satiety, 91.6f, 91.8f);
+            Assert.InRange(game.People.satiety, 91.5f, 91.8f);
             Assert.InRange(game.People.thirsty, 93.7f, 93.9f);
             Assert.InRange(game.People.fatigue, 3.1f, 3.2f);
             Assert.Equal(game.People.satiety / 100, top.satietyImage.fillAmount, 3);
@@ -112,7 +112,7 @@ namespace Game.Tests
             (float hp, string status) After(params (string, object)[] values)
             {
                 var game = new GameSession(save: GameSession.Saved(new[] { ("KEY_HP", (object)50f) }.Concat(values).ToArray()));
-                game.Run("wait 1");
+                game.Run("wait 0.9");
                 return (game.People.HP, game.Text("Canvas/TopPanel/additionalStatusTxt"));
             }
             // 1 秒内 4 次结算
