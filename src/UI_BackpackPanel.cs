@@ -65,7 +65,6 @@ public class UI_BackpackPanel : MonoBehaviour
         }
         gameObject.SetActive(true);
         selectItem = null;
-        resetSelectBtns();
         ResetBackpackUseData();
         return false;
     }
@@ -409,7 +408,6 @@ public class UI_BackpackPanel : MonoBehaviour
         {
             RemoldingWeaponsPanel.ShowWeaponPartPanel(selectItem);
             selectItem = null;
-            resetSelectBtns();
             ResetBackpackUseData();
         }
     }
