@@ -41,6 +41,7 @@ namespace UnityEngine.UI
         {
             private readonly List<Action> listeners = new List<Action>();
             public void AddListener(Action call) { listeners.Add(call); }
+            public int ListenerCount { get { return listeners.Count; } }
             public void RemoveAllListeners() { listeners.Clear(); }
             public void Invoke() { foreach (var l in listeners.ToArray()) l(); }
         }

@@ -1,5 +1,5 @@
 // The console host: does Unity's part and no more. It builds the scene in code, runs the engine
-// loop and reads one command a line from standard input (see shared/JOBS.md), printing what the
+// loop and reads one command a line from standard input (see the README), printing what the
 // commands show.
 using System;
 using UnityEngine;

@@ -30,6 +30,12 @@ namespace Host
             return Fill(c);
         }
 
+        /// <summary>Wires a button that a script holds to its handler, as the scene file's On Click does.</summary>
+        public static void OnClick(GameObject button, Action handler)
+        {
+            button.GetComponent<Button>().onClick.AddListener(handler);
+        }
+
         public static Text Label(GameObject parent, string name, string text)
         {
             var t = Add<Text>(parent, name);
@@ -85,7 +91,7 @@ namespace Host
             enemies.outputFileName = "Enemy";
             var gear = Child(null, "OutputEquipment").AddComponent<OutputEquipment>();
             gear.prefabs.AddRange(equipments);
-            gear.outputFileName = "Equipment";
+            gear.outputFileName = "OutputEquipment"; // BaseObjectManager's catalogue export writes Equipment
         }
 
         private ProductionManual.Manual Recipe(string produce, int count, string special, params (string id, int count)[] needs)
@@ -101,7 +107,6 @@ namespace Host
             root.AddComponent<Canvas>();
             var colorImg = Add<Image>(root, "colorImg");
             colorImg.raycastTarget = false;
-            platform.IAPBtn = Add<Button>(root, "IAPBtn");
             platform.versionNumberTxt = Add<Text>(root, "versionNumberTxt");
 
             var top = Panel<UI_TopPanel>(root, "TopPanel", true, p =>
@@ -135,6 +140,9 @@ namespace Host
             }
 
             var split = Panel<UI_SplitPanel>(root, "SplitPanel", false);
+            OnClick(split.addCountBtn.gameObject, () => split.OnChangeCount(1));
+            OnClick(split.reduceCountBtn.gameObject, () => split.OnChangeCount(-1));
+            OnClick(split.splitBtn.gameObject, split.OnSplitClick);
             var breakUp = Panel<UI_BreakUpPanel>(root, "BreakUpPanel", false, p =>
             {
                 p.breakResultPanel = Child(p.gameObject, "breakResultPanel", false);
@@ -144,6 +152,10 @@ namespace Host
                 p.breakUpStateObj = Child(p.gameObject, "breakUpStateObj", false);
                 p.breakUpDownTimeImg = Add<Image>(p.breakUpStateObj, "breakUpDownTimeImg");
             });
+            // the count is in batches of limetBreakCount
+            OnClick(breakUp.addCountBtn.gameObject, () => breakUp.OnChangeBreakCount(1));
+            OnClick(breakUp.reduceCountBtn.gameObject, () => breakUp.OnChangeBreakCount(-1));
+            OnClick(breakUp.breakBtn.gameObject, breakUp.OnBreakUpClick);
             var remold = Panel<UI_RemoldingWeaponsPanel>(root, "RemoldingWeaponsPanel", false, p =>
             {
                 p.weaponPartItemObjs = new GameObject[4];
@@ -178,6 +190,11 @@ namespace Host
             });
             explain.targetFlagObj.transform.SetParent(root.transform, false);
             explain.targetFlagObj.SetActive(false);
+            OnClick(explain.gotoBtnObj, explain.OnGotoMapClick);
+            OnClick(explain.exploreBtnObj, explain.OnExploreMapClick);
+            OnClick(explain.openBtnObj, explain.OnOpenMapClick);
+            OnClick(explain.enterBtnObj, explain.OnEnterMapClick);
+            OnClick(explain.driveBtnObj, explain.OnDrickClick);
 
             var explore = Panel<UI_ExplorePanel>(root, "ExporePanel", false, p =>
             {
@@ -187,6 +204,8 @@ namespace Host
             explore.isPrimaryWeaponToggle.isOn = explore.isSecondWeaponToggle.isOn = explore.isMeleeWeaponToggle.isOn = true;
             Label(explore.runAwayBtnObj, "runAwayTxt", L("逃跑", "Run away"));
             Label(explore.resultBtnObj, "resultTxt", L("查看结果", "Results"));
+            OnClick(explore.runAwayBtnObj, explore.OnRunAwayClick);
+            OnClick(explore.resultBtnObj, explore.OnResultClick);
 
             var found = Panel<UI_ToBeFoundPanel>(root, "ToBeFoundPanel", false, p =>
             {
@@ -199,19 +218,29 @@ namespace Host
             });
             found.itemsScrollPanelTF.gameObject.AddComponent<GridLayoutGroup>();
             found.itemGridLayout = found.itemsScrollPanelTF.GetComponent<GridLayoutGroup>();
+            OnClick(found.closeBtnObj, found.OnCloseClick);
+            OnClick(found.putToWarhouseBtnObj, found.OnPutDownAll2Warehouse);
+            OnClick(found.exitVehicleBtnObj, found.OnExitVehicleClick);
+            OnClick(found.exchangeBtn.gameObject, found.OnExchangeClick);
 
             var over = Panel<UI_OverPanel>(root, "OverPanel", false);
             var teaching = Panel<UI_TeachingPanel>(root, "TeachingPanel", false);
             Label(teaching.gameObject, "teachingTxt", L("探索地图收集物资，保持饱食和水分，活下去。", "Explore the map, gather supplies, keep fed and watered, survive."));
+            OnClick(teaching.startBtnObj, teaching.OnStartGameClick);
+            OnClick(teaching.closeBtnObj, teaching.OnCloseClick);
             var click = Panel<UI_ClickContinue>(root, "ClickPanel", false);
             var task = Panel<UI_TaskPanel>(root, "TaskPanel", false, p => p.itemPrefab = P("TaskItem"));
             task.itemsGridLayout = task.itemsGridTF.gameObject.AddComponent<GridLayoutGroup>();
+            OnClick(task.levelBtnObj, task.OnLevelMapClick);
+            OnClick(task.closeBtnObj, task.OnLevelMapClick);
             var plate = Panel<UI_PlatePanel>(root, "PlatePanel", false, p =>
                 p.plateItems = new[] { Add<UI_PlateItem>(p.gameObject, "PlateItem0"), Add<UI_PlateItem>(p.gameObject, "PlateItem1") });
             foreach (var item in plate.plateItems)
             {
                 item.plateState.SetActive(false);
                 item.harvestState.SetActive(false);
+                OnClick(item.plateBtnObj, item.OnPlateClick);
+                OnClick(item.harvestBtnObj, item.OnHarvestClick);
             }
             var supply = Panel<UI_SupplyPanel>(root, "SupplyPanel", false, p =>
             {
@@ -222,6 +251,12 @@ namespace Host
                     new UI_SupplyPanel.Supply { ID = "S2", Name = "Medical Drop", NameCN = "医疗补给", IntervalTime = 200, supplyAward = new[] { new UI_SupplyPanel.SupplyAward { supplyObj = P("Bandage"), supplyCount = 1 } } },
                 };
             });
+            for (int i = 0; i < supply.supplyItems.Length; i++)
+            {
+                int index = i;
+                var row = supply.supplyItems[i];
+                OnClick(row.getAwardBtn.gameObject, () => row.OnGetClick(index));
+            }
             var iap = Panel<UI_IAPPanel>(root, "IAPPanel", false, p =>
             {
                 p.IAPDatas = new[]
@@ -274,11 +309,15 @@ namespace Host
                 p.makeUseTimes = new float[] { 10, 20, 20, 10, 10, 20 };
                 p.makeSounds = new[] { new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip(), new AudioClip() };
             });
+            OnClick(work.makeBtn.gameObject, work.OnMakeClick);
+            OnClick(work.addCountBtn.gameObject, () => work.OnChangeCount(1));
+            OnClick(work.reduceCountBtn.gameObject, () => work.OnChangeCount(-1));
             var sleep = Panel<UI_SleepPanel>(root, "SleepPanel", false, p => p.stopSleepObj = P("AlarmClock"));
             sleep.sleepTimeSlider.minValue = 1;
             sleep.sleepTimeSlider.maxValue = 12;
             sleep.sleepTimeSlider.value = 1;
             sleep.sleepStateObj.SetActive(false);
+            OnClick(sleep.stopSleepBtn.gameObject, sleep.OnStopSleepClick);
             var modifyHouse = Panel<UI_ModifyHousePanel>(root, "ModifyHousePanel", true, p =>
             {
                 p.modifyHouseNamePanel = Child(p.gameObject, "modifyHouseNamePanel", false);

@@ -40,6 +40,7 @@ namespace Host
             map.mapNameCNTxt.enabled = L("cn", "en") == "cn";
             map.mapNameENTxt.enabled = !map.mapNameCNTxt.enabled;
             Fill(map);
+            OnClick(go, map.OnMapClick);
             return map;
         }
 
@@ -119,7 +120,8 @@ namespace Host
             tasks.taskMaps = new[] { camp };
             MapObj(world, "Farm", "Farm", "农场", Map.Type.Plant, 2f, -2f);
             MapObj(world, "SupplyPoint", "Supply Point", "补给点", Map.Type.Supply, 5f, -1f);
-            MapObj(world, "Shop", "Shop", "商店", Map.Type.IAP, -1f, 3f);
+            // the purchase place on the map: OutputPlatform turns its button off on TapTap
+            platform.IAPBtn = MapObj(world, "Shop", "Shop", "商店", Map.Type.IAP, -1f, 3f).GetComponent<Button>();
         }
     }
 }

@@ -1,4 +1,4 @@
-// The host's commands: click, set, drag, wait, show (shared/JOBS.md). Each click, set or drag is
+// The host's commands: click, set, drag, wait, show (see the README). Each click, set or drag is
 // followed by one frame, as a tap is in the game.
 using System;
 using System.Collections.Generic;
@@ -17,6 +17,9 @@ namespace Host
     public class Shell
     {
         public const string SceneName = "Main";
+
+        /// <summary>The native plugin's answers: only the plugin (here its stand-in) sends them.</summary>
+        private static readonly string[] PluginAnswers = { "IAP_CallBack", "VideoAwardCallBack" };
 
         public Shell()
         {
@@ -104,12 +107,14 @@ namespace Host
             if (rest == null)
             {
                 if (button == null) return "error: " + path + " has no button";
+                if (button.onClick.ListenerCount == 0) return "nothing happens: " + path + " has no On Click";
                 button.onClick.Invoke();
                 Tap();
                 return string.Empty;
             }
             var words = rest.Split(new[] { ' ' }, 2);
             string method = words[0];
+            if (Array.IndexOf(PluginAnswers, method) >= 0) return "refused: " + method + " is the native plugin's answer, sent by the plugin alone";
             foreach (var component in go.GetComponents<MonoBehaviour>())
             {
                 var m = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)

@@ -101,7 +101,7 @@ namespace Game.Tests
             g.Run("set " + S + "countInputTxt 0", "click " + S + " OnChangeCountTxt");
             Assert.Equal("1", count.text);
             Assert.False(g.Get<Button>(S + "reduceCountBtn").interactable);
-            g.Run("click " + S + " OnChangeCount 1", "click " + S + " OnSplitClick");
+            g.Run("click " + S + "addCountBtn", "click " + S + "splitBtn");
             Assert.Equal(new[] { "Wood,5", "Wood,2" }, new[] { At(0), At(1) });
             Assert.False(g.Active("Canvas/SplitPanel"));
 

@@ -28,7 +28,7 @@ namespace Game.Tests
             game.Run(Work + "OnOpenWorkPanel", Work + "OnMakeTypeClick 0", Work + "OnItemClick Canvas/WorkPanel/FoodPanel/Food0", Work + "OnChangeCount 1");
             // the Chef's cooking doubles the output
             Assert.Equal("Need: Raw Meat x 2,Water x 2 | Produce:Steak x 4", game.Text("Canvas/WorkPanel/needResourcesTxt"));
-            game.Run(Work + "OnChangeCount -1", Work + "OnMakeClick", "wait 0.5");
+            game.Run("click Canvas/WorkPanel/reduceCountBtn", "click Canvas/WorkPanel/makeBtn", "wait 0.5");
             Assert.Equal(10, Time.timeScale);
             game.Run("wait 1");
             Assert.Equal(1, Time.timeScale);
@@ -51,7 +51,9 @@ namespace Game.Tests
             Assert.Equal("Need: <color=#E8C85C>Iron x 2</color> | Produce:Knife x 1", game.Text("Canvas/WorkPanel/needResourcesTxt"));
             // a knife does not stack: no count to change
             Assert.False(game.Get<Button>("Canvas/WorkPanel/addCountBtn").interactable);
-            Assert.False(game.Get<Button>("Canvas/WorkPanel/makeBtn").interactable);
+            Assert.Equal("not interactable: Canvas/WorkPanel/makeBtn", game.Run("click Canvas/WorkPanel/makeBtn"));
+            Assert.Equal(new[] { "Cloth,4", "Elixir,1" }, game.Backpack());
+            Assert.Equal("nothing happens: Canvas/WorkPanel/WeaponPanel/Weapon0 has no On Click", game.Run("click Canvas/WorkPanel/WeaponPanel/Weapon0"));
 
             game.Run(Work + "OnMakeTypeClick 3", Work + "OnItemClick Canvas/WorkPanel/MedicinePanel/Medicine0", Work + "OnChangeCount 1");
             // two bandages need two elixirs
@@ -72,12 +74,11 @@ namespace Game.Tests
         public void AnAdSupplyShowsItsAwardAndTheRowWaitsItsInterval()
         {
             var game = Continue(("KEY_PLAYER_POSITION", "(5.0, -1.0, 0.0)"));
-            game.Run("click World/SupplyPoint OnMapClick", "click Canvas/MapExplainPanel OnEnterMapClick",
-                "click Canvas/SupplyPanel/SupplyItem0 OnGetClick 0", "wait 0.6");
+            game.Run("click World/SupplyPoint", "click Canvas/MapExplainPanel/enterBtnObj", "click Canvas/SupplyPanel/SupplyItem0/getAwardBtn", "wait 0.6");
             Assert.Equal("Can,2", Slot(game, "Canvas/ToBeFoundPanel/Item0"));
             Assert.True(game.Active("Canvas/BackpackPanel"));
-            Assert.Contains("SupplyItem0/getAwardBtn: [not interactable]", game.Show("Canvas/SupplyPanel"));
             game.Run("click Canvas/ClickPanel OnClosePausePanel", "wait 12");
+            Assert.Equal("not interactable: Canvas/SupplyPanel/SupplyItem0/getAwardBtn", game.Run("click Canvas/SupplyPanel/SupplyItem0/getAwardBtn"));
             Assert.StartsWith("08:", game.Text("Canvas/SupplyPanel/SupplyItem0/supplyDownTimeTxt"));
             Assert.DoesNotContain("SupplyItem1/getAwardBtn", game.Show("Canvas/SupplyPanel"));
         }
@@ -97,12 +98,15 @@ namespace Game.Tests
         public void APurchaseFailsUnpaidAndShowsTheProductsWhenPaid()
         {
             var game = Continue(("KEY_PLAYER_POSITION", "(-1.0, 3.0, 0.0)"));
-            game.Run("click World/Shop OnMapClick", "click Canvas/MapExplainPanel OnEnterMapClick", "click Canvas/IAPPanel OnIAPClick 1");
+            game.Run("click World/Shop", "click Canvas/MapExplainPanel/enterBtnObj", "click Canvas/IAPPanel OnIAPClick 1");
             Assert.Equal("One moment please", game.Text("Canvas/ClickPanel/showTxt"));
             Assert.Equal(0, Time.timeScale);
             game.Run("wait 0.6");
             Assert.Equal("Purchase failed", game.Text("Canvas/promptObj/promptTxt"));
             Assert.Equal(1, Time.timeScale);
+            Assert.False(game.Active("Canvas/ToBeFoundPanel"));
+            // only the store answers a purchase
+            Assert.StartsWith("refused", game.Run("click Canvas/IAPPanel IAP_CallBack 1", "wait 0.6"));
             Assert.False(game.Active("Canvas/ToBeFoundPanel"));
 
             NativePlugin.PayNextPurchase(1);
@@ -157,17 +161,18 @@ namespace Game.Tests
             var zombie = game.Get<OutputEmemy>("OutputEmemy").prefabs[0].GetComponent<Enemy>().enemyData;
             Assert.Equal((55f, 0.5f), (zombie.HP, zombie.PeopleAdditionalProbability));
 
-            var gear = File.ReadAllLines(Path.Combine(output, "Equipment.txt"));
+            var gear = File.ReadAllLines(Path.Combine(output, "OutputEquipment.txt"));
             Assert.Equal("2 5 0 0 1 Hat Cap", gear[1]);
             gear[1] = "4 5 1 0 1 Hat Cap";
-            File.WriteAllLines(Path.Combine(output, "Equipment.txt"), gear);
-            game.Run("click OutputEquipment ResetData", "click OutputEmemy OutputDataOnlyShow", "click OutputEquipment OutputDataOnlyShow");
+            File.WriteAllLines(Path.Combine(output, "OutputEquipment.txt"), gear);
+            // the catalogue's own Equipment file does not overwrite the editor's table
+            game.Run("click BaseObjectManager OutputEquipmentDataShow", "click OutputEquipment ResetData", "click OutputEmemy OutputDataOnlyShow", "click OutputEquipment OutputDataOnlyShow");
             var cap = game.Get<OutputEquipment>("OutputEquipment").prefabs[0].GetComponent<Equipment>().equipmentData;
             Assert.Equal((4f, 1), (cap.Defense, cap.AdditionalGrid));
             Assert.StartsWith("HP\t\tDefense", File.ReadAllLines(Path.Combine(output, "Enemy.txt"))[0]);
-            Assert.StartsWith("Defense\t\tWarm", File.ReadAllLines(Path.Combine(output, "Equipment.txt"))[0]);
+            Assert.StartsWith("Defense\t\tWarm", File.ReadAllLines(Path.Combine(output, "OutputEquipment.txt"))[0]);
 
-            foreach (var kind in new[] { "Food", "Drink", "Equipment", "Weapon", "Medicine", "BaseObject" })
+            foreach (var kind in new[] { "Food", "Drink", "Weapon", "Medicine", "BaseObject" })
                 game.Run("click BaseObjectManager Output" + kind + "DataShow");
             Assert.StartsWith("0\t\t\t0\t\t\t30\t\t\t", File.ReadAllLines(Path.Combine(output, "Drink.txt"))[1]);
             var all = File.ReadAllLines(Path.Combine(output, "BaseObject.txt"));

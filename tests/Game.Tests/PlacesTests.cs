@@ -18,10 +18,10 @@ namespace Game.Tests
             return game;
         }
 
-        static GameSession Enter(string position, string map, string how, params (string, object)[] save)
+        static GameSession Enter(string position, string map, string button, params (string, object)[] save)
         {
             var game = At(position, save);
-            game.Run("click World/" + map + " OnMapClick", "click Canvas/MapExplainPanel " + how);
+            game.Run("click World/" + map, "click Canvas/MapExplainPanel/" + button);
             return game;
         }
 
@@ -37,7 +37,7 @@ namespace Game.Tests
         [Fact]
         public void HomeWarehouseKeepsSortsExtendsAndIsRenamed()
         {
-            var game = Enter("(0.86, 0.83, 0)", "Home", "OnOpenMapClick",
+            var game = Enter("(0.86, 0.83, 0)", "Home", "openBtnObj",
                 ("KEY_BACKPACK_0", "Wood,9,1,"), ("KEY_BACKPACK_1", "Iron,2,1,"), ("KEY_WAREHOUSE_Home", "Can,3,1,__Water,2,1,"));
             Assert.Equal("Can,3", Shown()[0]);
             Assert.Null(UI_GameCanvas.controller.ToBeFoundPanel.items[1].resourceObj);
@@ -64,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void WarehouseRefusesExtendsItCannotPayOrHasNoneLeftAndBadNames()
         {
-            var game = Enter("(0.86, 0.83, 0)", "Home", "OnOpenMapClick", ("KEY_BACKPACK_0", "Wood,3,1,"));
+            var game = Enter("(0.86, 0.83, 0)", "Home", "openBtnObj", ("KEY_BACKPACK_0", "Wood,3,1,"));
             game.Run("click " + Found + "/extendHouseBtnObj");
             Assert.Equal("Extending needs Wood x 4", game.Text("Canvas/promptObj/promptTxt"));
             Assert.Equal((6, 3f), (Open(), game.Count("Wood")));
@@ -73,7 +73,7 @@ namespace Game.Tests
                     "click Canvas/ModifyHousePanel OnModifyHouseNameClick");
             Assert.True(game.Active("Canvas/ModifyHousePanel/modifyHouseNamePanel"));
             Assert.Equal("Home", game.Text("World/Home/mapNameENTxt"));
-            game = Enter("(0.86, 0.83, 0)", "Home", "OnOpenMapClick", ("KEY_BACKPACK_0", "Iron,9,1,"), ("KEY_WAREHOUSE_Home_LEVEL_", 2));
+            game = Enter("(0.86, 0.83, 0)", "Home", "openBtnObj", ("KEY_BACKPACK_0", "Iron,9,1,"), ("KEY_WAREHOUSE_Home_LEVEL_", 2));
             game.Run("click " + Found + "/extendHouseBtnObj");
             Assert.Equal((14, 9f), (Open(), game.Count("Iron")));
         }
@@ -81,7 +81,7 @@ namespace Game.Tests
         [Fact]
         public void CarDrivesOnItsFuelAndKeepsItsTrunk()
         {
-            var game = Enter("(0.86, 0.83, 0)", "Car", "OnOpenMapClick",
+            var game = Enter("(0.86, 0.83, 0)", "Car", "openBtnObj",
                 ("KEY_BACKPACK_0", "Gas,1.5,1,"), ("KEY_BACKPACK_1", "CarKey,1,1,"), ("KEY_WAREHOUSE_Car", "Iron,4,1,"));
             Assert.Equal(new[] { "Iron,4" }, Shown());
             Assert.Equal(8, Open());
@@ -95,7 +95,7 @@ namespace Game.Tests
             game.Run("click World/Home OnMapClick", "click Canvas/MapExplainPanel OnGotoMapClick", "wait 0.5");
             Assert.Equal(at, game.People.transform.position);
             Assert.Equal("Out of gas, the vehicle stopped", game.Text("Canvas/promptObj/promptTxt"));
-            game.Run("click Canvas/vehicleStateObj", "click " + Found + " OnExitVehicleClick");
+            game.Run("click Canvas/vehicleStateObj", "click " + Found + "/exitVehicleBtnObj");
             Assert.True(game.Active("World/Car"));
             Assert.Equal(5f, game.People.moveSpeed);
             game.Restart();
@@ -107,11 +107,11 @@ namespace Game.Tests
         [Fact]
         public void CarNeedsItsKeyToStartCloseAndLeave()
         {
-            var game = Enter("(0.86, 0.83, 0)", "Car", "OnDrickClick");
+            var game = Enter("(0.86, 0.83, 0)", "Car", "driveBtnObj");
             Assert.True(game.Active("Canvas/MapExplainPanel/noEnterMapObj"));
             Assert.True(game.Active("World/Car"));
-            game = Enter("(0.86, 0.83, 0)", "Car", "OnDrickClick", ("KEY_BACKPACK_0", "CarKey,1,1,"));
-            game.Run("click Canvas/vehicleStateObj", "drag Canvas/BackpackPanel/Item0 " + Found + "/Item0", "click " + Found + " OnExitVehicleClick");
+            game = Enter("(0.86, 0.83, 0)", "Car", "driveBtnObj", ("KEY_BACKPACK_0", "CarKey,1,1,"));
+            game.Run("click Canvas/vehicleStateObj", "drag Canvas/BackpackPanel/Item0 " + Found + "/Item0", "click " + Found + "/exitVehicleBtnObj");
             Assert.Equal("Put the vehicle key in the backpack", game.Text("Canvas/promptObj/promptTxt"));
             game.Run("click " + Found + " OnCloseClick");
             Assert.True(game.Active(Found));
@@ -121,7 +121,7 @@ namespace Game.Tests
         [Fact]
         public void MarketTradesOnlyAtTheOpeningValueThenCools()
         {
-            var game = Enter("(-2, 1.5, 0)", "Market", "OnEnterMapClick", ("KEY_BACKPACK_0", "Iron,10,1,"));
+            var game = Enter("(-2, 1.5, 0)", "Market", "enterBtnObj", ("KEY_BACKPACK_0", "Iron,10,1,"));
             Assert.Equal(new[] { "Steak,2", "Bandage,1" }, Shown());
             game.Run("drag " + Found + "/Item0 Canvas/BackpackPanel/Item1", "click " + Found + " OnExchangeClick");
             Assert.True(game.Active(Found));
@@ -137,7 +137,7 @@ namespace Game.Tests
         [Fact]
         public void CampTasksAreTakenSubmittedListedGivenUpAndKept()
         {
-            var game = Enter(Camp, "Camp", "OnEnterMapClick", ("KEY_GOODEVIL", 2), ("KEY_EQUIPMENT_5", "Knapsack,1,1,"),
+            var game = Enter(Camp, "Camp", "enterBtnObj", ("KEY_GOODEVIL", 2), ("KEY_EQUIPMENT_5", "Knapsack,1,1,"),
                 ("KEY_BACKPACK_0", "Wood,4,1,"), ("KEY_BACKPACK_1", "Can,1,1,"), ("KEY_BACKPACK_2", "Water,1,1,"));
             Assert.EndsWith("taskTargetTxt: Waterx1,(GoodAndEvil 2)", game.Show(Row + "[3]/taskTargetTxt"));
             for (int i = 0; i < 4; i++) game.Run("click " + Row + "[" + i + "]/receiveTaskBtnObj");
@@ -162,7 +162,7 @@ namespace Game.Tests
         [Fact]
         public void TasksAskForGoodnessNoSecondDogAndKillsMadeAfterTaking()
         {
-            var game = Enter(Camp, "Camp", "OnEnterMapClick", ("KEY_GOODEVIL", 1), ("KEY_PARTNER_DOG", "3_2_7_10_50_40_80_100"),
+            var game = Enter(Camp, "Camp", "enterBtnObj", ("KEY_GOODEVIL", 1), ("KEY_PARTNER_DOG", "3_2_7_10_50_40_80_100"),
                 ("KEY_TASK_KILL_Camp-T2_Zombie", 5), ("KEY_WEAPON_2", "Knife,1,1,"));
             Assert.Contains("not interactable", game.Run("click " + Row + "[3]/receiveTaskBtnObj"));
             Assert.Contains("not interactable", game.Run("click " + Row + "[2]/receiveTaskBtnObj"));
@@ -179,16 +179,16 @@ namespace Game.Tests
         [Fact]
         public void FarmTakesSeedsRipensAndShowsTheHarvest()
         {
-            var game = Enter("(2, -1.5, 0)", "Farm", "OnEnterMapClick", ("KEY_BACKPACK_0", "Seed,1,1,"), ("KEY_BACKPACK_1", "Water,2,1,"));
+            var game = Enter("(2, -1.5, 0)", "Farm", "enterBtnObj", ("KEY_BACKPACK_0", "Seed,1,1,"), ("KEY_BACKPACK_1", "Water,2,1,"));
             Assert.Equal("Need: Seedx1,Waterx1", game.Text("Canvas/PlatePanel/PlateItem0/needTxt"));
             Assert.Contains("PlateItem1/plateBtnObj: [not interactable]", game.Show("Canvas/PlatePanel"));
-            game.Run("click Canvas/PlatePanel/PlateItem0 OnPlateClick", "wait 4");
+            game.Run("click Canvas/PlatePanel/PlateItem0/plateBtnObj", "wait 4");
             Assert.Equal(new[] { "Water,1" }, game.Backpack());
             game.Run("wait 55");
             Assert.False(game.Active("Canvas/PlatePanel/PlateItem0/harvestBtnObj"));
             game.Run("wait 10");
             Assert.True(game.Active("Canvas/PlatePanel/PlateItem0/harvestBtnObj"));
-            game.Run("click Canvas/PlatePanel/PlateItem0 OnHarvestClick", "wait 3");
+            game.Run("click Canvas/PlatePanel/PlateItem0/harvestBtnObj", "wait 3");
             Assert.Equal("Planting Harvest", game.Text(Found + "/foundFromNameTxt"));
             Assert.Equal(new[] { "Wheat,3" }, Shown());
         }

@@ -26,7 +26,7 @@ namespace Game.Tests
             Assert.False(game.Active("Canvas/TeachingPanel/closeBtnObj"));
             game.Run("wait 5");
             Assert.Equal("00:00", game.Text("Canvas/TopPanel/timeTxt"));
-            game.Run("click Canvas/TeachingPanel OnStartGameClick", "wait 5");
+            game.Run("click Canvas/TeachingPanel/startBtnObj", "wait 5");
             Assert.False(game.Active("Canvas/TeachingPanel"));
             Assert.Equal("00:30", game.Text("Canvas/TopPanel/timeTxt"));
         }
@@ -144,7 +144,7 @@ namespace Game.Tests
         {
             var game = new GameSession();
             Assert.Equal("1.0.0", game.Text("Canvas/versionNumberTxt"));
-            Assert.True(game.Get<UnityEngine.UI.Button>("Canvas/IAPBtn").interactable);
+            Assert.True(game.Get<UnityEngine.UI.Button>("World/Shop").interactable);
             game.Run("set Canvas/CharacterPanel/difficultyToggle true");
             game.NewGame();
             game.Run("click Canvas/SettingPanel OnOpenSettingPanel");
@@ -161,7 +161,7 @@ namespace Game.Tests
             game.Run("click Canvas/SettingPanel OnGameDescriptionClick");
             Assert.True(game.Active("Canvas/TeachingPanel/closeBtnObj"));
             Assert.False(game.Active("Canvas/TeachingPanel/startBtnObj"));
-            game.Run("click Canvas/TeachingPanel OnCloseClick", "click Canvas/SettingPanel OnCloseSettingPanel");
+            game.Run("click Canvas/TeachingPanel/closeBtnObj", "click Canvas/SettingPanel OnCloseSettingPanel");
             Assert.Equal(1, Time.timeScale);
 
             game.Restart();

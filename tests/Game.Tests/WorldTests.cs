@@ -22,7 +22,7 @@ namespace Game.Tests
         static GameSession ExploreForest(int seed, params (string key, object value)[] values)
         {
             var game = Saved(seed, values.Append(("KEY_PLAYER_POSITION", "(4,1,0)")).ToArray());
-            game.Run("click World/Forest OnMapClick", "click Canvas/MapExplainPanel OnExploreMapClick");
+            game.Run("click World/Forest", "click Canvas/MapExplainPanel/exploreBtnObj");
             return game;
         }
 
