@@ -65,6 +65,7 @@ public class ExtendHouse : MonoBehaviour
         }
         int oldCount = GetGridCount(mapID);
         DataManager.Instance.SaveWarehouseLevel(mapID, level + 1);
+        DataManager.Instance.SaveGameData();
         UI_GameCanvas.controller.ToBeFoundPanel.ExtendGrid(oldCount, GetGridCount(mapID));
     }
 }

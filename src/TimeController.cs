@@ -19,6 +19,13 @@ public class TimeController : SingletonMonoBehaviour<TimeController>
 
     private bool isTimeRun = false;
 
+    protected override void Awake()
+    {
+        base.Awake();
+        //存档的时间在开始计时前就能读到（天气按它算温度）
+        loadTheDay();
+    }
+
     void Update()
     {
         if (!isTimeRun)
@@ -37,9 +44,14 @@ public class TimeController : SingletonMonoBehaviour<TimeController>
     //开始计时
     public void StartTheDay()
     {
+        loadTheDay();
+        isTimeRun = true;
+    }
+
+    private void loadTheDay()
+    {
         survivalDayCount = DataManager.Instance.GetSurvivalDayCount();
         timeInDay = DataManager.Instance.GetTimeInDay();
-        isTimeRun = true;
     }
 
     public float GetDayLength()

@@ -11,11 +11,14 @@ public class UI_ExploreWeapon : MonoBehaviour
     public Image completeImg;
     public Text weaponNameTxt;
 
+    private Item weaponItem;
+
     public void SetWeapon(Item weaponItem)
     {
+        this.weaponItem = weaponItem;
         weaponImg.sprite = weaponItem.showImg.sprite;
         weaponImg.enabled = weaponItem.resourceObj != null;
-        completeImg.fillAmount = weaponItem.completeImg.fillAmount;
+        completeImg.fillAmount = weaponItem.resourceObj == null ? 0 : weaponItem.completeImg.fillAmount;
         if (weaponItem.resourceObj == null)
         {
             weaponNameTxt.text = string.Empty;
@@ -27,9 +30,13 @@ public class UI_ExploreWeapon : MonoBehaviour
         }
     }
 
-    //减少耐久（百分比）
+    //减少耐久（百分比）；武器坏了就显示空的格子
     public void UseWeapon(float completeReducePercent)
     {
         completeImg.fillAmount -= completeReducePercent / 100;
+        if (weaponItem.resourceObj == null)
+        {
+            SetWeapon(weaponItem);
+        }
     }
 }

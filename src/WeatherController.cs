@@ -23,9 +23,6 @@ public class WeatherController : MonoBehaviour
     [Tooltip("一天中的温差的一半")]
     public float temperatureSwing = 6f;
 
-    [Space(10)]
-    public float timeTemperature;
-
     private int weatherDay = -1;
 
     void Awake()
@@ -33,16 +30,20 @@ public class WeatherController : MonoBehaviour
         Instance = this;
     }
 
-    void Update()
+    //当前的温度，谁先读都按当前的天和小时算
+    public float timeTemperature
     {
-        var time = TimeController.Instance;
-        if (time.survivalDayCount != weatherDay)
+        get
         {
-            weatherDay = time.survivalDayCount;
-            todayWeather = (Weather)Random.Range(0, weatherTemperatures.Length);
+            var time = TimeController.Instance;
+            if (time.survivalDayCount != weatherDay)
+            {
+                weatherDay = time.survivalDayCount;
+                todayWeather = (Weather)Random.Range(0, weatherTemperatures.Length);
+            }
+            float hour = time.timeInDay / time.H1InGameToRealWorldInt;
+            return weatherTemperatures[(int)todayWeather] + temperatureSwing * Mathf.Cos((hour - 14f) / 24f * 2f * 3.14159265f);
         }
-        float hour = time.timeInDay / time.H1InGameToRealWorldInt;
-        timeTemperature = weatherTemperatures[(int)todayWeather] + temperatureSwing * Mathf.Cos((hour - 14f) / 24f * 2f * 3.14159265f);
     }
 
     public string GetWeatherPrint()

@@ -46,6 +46,7 @@ namespace Game.Tests
             Assert.Equal(6, Open());
             game.Run("click " + Found + "/extendHouseBtnObj");
             Assert.Equal(new[] { "Wood,5", "Iron,2" }, game.Backpack());
+            Assert.StartsWith("Wood,5", PlayerPrefs.GetString("KEY_BACKPACK_0"));
             Assert.Equal(10, Open());
             game.Run("click " + Found + " OnPutDownAll2Warehouse");
             Assert.Empty(game.Backpack());

@@ -137,6 +137,15 @@ namespace Game.Tests
             // 每 2 秒 0.8% 的机会感冒
             Assert.False(Cold(("KEY_EQUIPMENT_0", "Cap,1,1,"), ("KEY_EQUIPMENT_1", "Jacket,1,1,"), ("KEY_EQUIPMENT_2", "Jeans,1,1,")));
             Assert.True(Cold(("KEY_EQUIPMENT_1", "Jacket,1,1,")));
+
+            // People takes its first reading in its Start, before any Update: the temperature
+            // already holds for the saved hour (14:00, the warmest)
+            new GameSession(save: GameSession.Saved(("KEY_TIME_IN_DAY", 140f)));
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Host.Shell.SceneName);
+            EngineLoop.Run(0);
+            var weather = WeatherController.Instance;
+            float first = weather.timeTemperature;
+            Assert.Equal(weather.weatherTemperatures[(int)weather.todayWeather] + weather.temperatureSwing, first, 3);
         }
 
         [Fact]

@@ -78,7 +78,8 @@ namespace Game.Tests
             Assert.False(game.Active("Canvas/ExporePanel"));
             Assert.True(game.Active("Canvas/BackpackPanel") && Found(game, "Wood") && Found(game, "Cloth"));
             game.Run("click Canvas/ToBeFoundPanel OnCollectAll2Backpack", "click Canvas/ToBeFoundPanel OnCloseClick");
-            Assert.Equal(22, game.Count("Wood"));
+            // two slots: a full stack of Wood and the Water; the rest stays found
+            Assert.Equal(new[] { "Wood,20", "Water,2" }, game.Backpack());
             Assert.StartsWith("Wood,20", PlayerPrefs.GetString("KEY_BACKPACK_0"));
 
             game.Run("click World/Forest OnMapClick");
@@ -86,6 +87,19 @@ namespace Game.Tests
             Assert.NotNull(game.Text("World/Forest/coolingDownTimeTxt"));
             game.Run("wait 30", "click World/Forest OnMapClick");
             Assert.True(game.Active("Canvas/MapExplainPanel"));
+        }
+
+        [Fact]
+        public void TheExplorePanelShowsWhatTheWeaponSlotsHold()
+        {
+            var game = ExploreForest(1, ("KEY_WEAPON_2", "Knife,1,0.02"));
+            Assert.Equal("Knife", game.Text("Canvas/ExporePanel/meleeWeapon/weaponNameTxt"));
+            Assert.Equal(0, game.Get<Image>("Canvas/ExporePanel/secondWeapon/completeImg").fillAmount);
+            game.Run("wait 10");
+            // two blows wore the knife out
+            Assert.Null(game.Get<Item>("Canvas/EquipmentPanel/MeleeWeapon").resourceObj);
+            Assert.Null(game.Text("Canvas/ExporePanel/meleeWeapon/weaponNameTxt"));
+            Assert.Equal(0, game.Get<Image>("Canvas/ExporePanel/meleeWeapon/completeImg").fillAmount);
         }
 
         [Fact]
