@@ -1,6 +1,7 @@
 using UnityEngine;
 using DRADELIX;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Wraps PlayerPrefs keys for saved settings and progress; getters supply defaults for a fresh
@@ -339,7 +340,7 @@ public class DataManager : SingletonMonoBehaviour<DataManager>
     {
         // Falls back to the caller's default position, written as text so it goes through the same
         // parser.
-        return toVector(PlayerPrefs.GetString("KEY_VEHICLE_POSITION_" + mapID, def.ToString()));
+        return toVector(PlayerPrefs.GetString("KEY_VEHICLE_POSITION_" + mapID, def.ToString("R")));
     }
 
     /// <summary>
@@ -433,13 +434,13 @@ public class DataManager : SingletonMonoBehaviour<DataManager>
         //判断需要保存的数据（ 地图位置（x,y））
         PlayerPrefs.SetInt("KEY_SURVIVAL_DAY_COUNT", TimeController.Instance.survivalDayCount);
         PlayerPrefs.SetFloat("KEY_TIME_IN_DAY", TimeController.Instance.timeInDay);
-        PlayerPrefs.SetString("KEY_MAP_POSITION", UI_GameCanvas.controller.GetMapMove().ToString());
-        // Positions are saved via Vector3.ToString, which keeps only one decimal place, e.g. 0.86
-        // is written as 0.9.
-        PlayerPrefs.SetString("KEY_PLAYER_POSITION", CareerController.Instance.people.transform.localPosition.ToString());
+        PlayerPrefs.SetString("KEY_MAP_POSITION", UI_GameCanvas.controller.GetMapMove().ToString("R"));
+        // Positions are saved with Vector3.ToString("R"), which keeps every digit, so 0.86 comes
+        // back as 0.86.
+        PlayerPrefs.SetString("KEY_PLAYER_POSITION", CareerController.Instance.people.transform.localPosition.ToString("R"));
         for (int i = 0; i < VehicleController.Instance.vehicleMaps.Length; i++)
         {
-            PlayerPrefs.SetString("KEY_VEHICLE_POSITION_" + VehicleController.Instance.vehicleMaps[i].mapData.MapID, VehicleController.Instance.vehicleMaps[i].transform.localPosition.ToString());
+            PlayerPrefs.SetString("KEY_VEHICLE_POSITION_" + VehicleController.Instance.vehicleMaps[i].mapData.MapID, VehicleController.Instance.vehicleMaps[i].transform.localPosition.ToString("R"));
         }
 
         //status
@@ -489,6 +490,6 @@ public class DataManager : SingletonMonoBehaviour<DataManager>
     {
         // Strips the parentheses then splits on ','; z is always set to 0 whatever was stored.
         string[] p2 = p.Trim(new char[] { '(', ')' }).Split(',');
-        return new Vector3(float.Parse(p2[0]), float.Parse(p2[1]), 0);
+        return new Vector3(float.Parse(p2[0], CultureInfo.InvariantCulture), float.Parse(p2[1], CultureInfo.InvariantCulture), 0);
     }
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using DRADELIX;
+using System.Globalization;
 
 /// <summary>
 /// One inventory slot, either usable (empty or holding an item) or locked. The typed flags limit
@@ -102,11 +103,11 @@ public class Item : MonoBehaviour, IDropHandler
         {
             if (itemDataInfo.Length == 3)
             {
-                ResetGridItem(true, resourceObj.GetComponent<SpriteRenderer>().sprite, itemDataInfo[1] + string.Empty, resourceObj, float.Parse(itemDataInfo[2]),string.Empty);
+                ResetGridItem(true, resourceObj.GetComponent<SpriteRenderer>().sprite, float.Parse(itemDataInfo[1], CultureInfo.InvariantCulture) + string.Empty, resourceObj, float.Parse(itemDataInfo[2], CultureInfo.InvariantCulture),string.Empty);
             }
             else
             {
-                ResetGridItem(true, resourceObj.GetComponent<SpriteRenderer>().sprite, itemDataInfo[1] + string.Empty, resourceObj, float.Parse(itemDataInfo[2]), itemDataInfo[3]);
+                ResetGridItem(true, resourceObj.GetComponent<SpriteRenderer>().sprite, float.Parse(itemDataInfo[1], CultureInfo.InvariantCulture) + string.Empty, resourceObj, float.Parse(itemDataInfo[2], CultureInfo.InvariantCulture), itemDataInfo[3]);
             }
         }
     }
@@ -151,7 +152,7 @@ public class Item : MonoBehaviour, IDropHandler
             {
                 // Counts keep at most three decimals and drop trailing zeros: 2.500 shows as 2.5,
                 // 3.000 as 3.
-                count = (float.Parse(count)).ToString("F3").TrimEnd('0').TrimEnd('.');
+                count = (float.Parse(count)).ToString("0.###");
             }
 
             countTxt.text = count;
@@ -407,7 +408,8 @@ public class Item : MonoBehaviour, IDropHandler
         }
 
         // Always writes four fields, so reloading takes the parts branch. An empty slot saves as
-        // an empty string.
-        return resourceObj.GetComponent<BaseObject>().ID + "," + countTxt.text + "," + completeImg.fillAmount + "," + partObjIDStr;
+        // an empty string. Numbers are written with a decimal point whatever the device's locale,
+        // so a decimal comma cannot split a field.
+        return resourceObj.GetComponent<BaseObject>().ID + "," + float.Parse(countTxt.text).ToString(CultureInfo.InvariantCulture) + "," + completeImg.fillAmount.ToString(CultureInfo.InvariantCulture) + "," + partObjIDStr;
     }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class Vehicle : MonoBehaviour
 {
@@ -40,7 +41,7 @@ public class Vehicle : MonoBehaviour
             if (allWarehouseItems[j] != string.Empty)
             {
                 GameObject tempObj = BaseObjectManager.Instance.GetResourceByName(allWarehouseItems[j].Split(',')[0]);
-                i += (tempObj.GetComponent<BaseObject>().Weight * float.Parse(allWarehouseItems[j].Split(',')[1]));
+                i += (tempObj.GetComponent<BaseObject>().Weight * float.Parse(allWarehouseItems[j].Split(',')[1], CultureInfo.InvariantCulture));
             }
         }
 

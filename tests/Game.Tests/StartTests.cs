@@ -81,6 +81,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASaveOnACommaDecimalSystemComesBackWhole()
+        {
+            var game = new GameSession(culture: "de-DE", save: GameSession.Saved(("KEY_PLAYER_POSITION", "(2.55, 1.45, 0.0)"),
+                ("KEY_BACKPACK_0", "Knife,1,0.5,"), ("KEY_BACKPACK_1", "Gas,7,1,")));
+            game.Run("wait 0.1", "click Canvas/SettingPanel OnSaveData");
+            game.Restart();
+            game.Run("wait 0.02");
+            Assert.Equal(new Vector3(2.55f, 1.45f, 0), game.People.transform.localPosition);
+            Assert.Equal(new[] { "Knife,1", "Gas,7" }, game.Backpack());
+            Assert.Equal(0.5f, game.Get<Item>("Canvas/BackpackPanel/Item0").completeImg.fillAmount);
+        }
+
+        [Fact]
         public void TimeRunsTheClockTheDayAndTheBody()
         {
             var game = new GameSession(save: GameSession.Saved(("KEY_TIME_IN_DAY", 175f)));
