@@ -286,8 +286,13 @@ public class People : MonoBehaviour
             }
             else
             {
-                // All coroutines stop first, so the hunger, warmth and attack loops don't go on
-                // changing state while the game-over data is saved and deleted.
+                // A running map or vehicle move is stopped first, so time scale, sound and the move
+                // flag are reset. All coroutines then stop, so the hunger, warmth and attack loops
+                // don't go on changing state while the game-over data is saved and deleted.
+                if (isMoveProgress)
+                {
+                    StopMoveToMap();
+                }
                 StopAllCoroutines();
                 if (exploreMap != null)  //重置探索地图状态
                 {

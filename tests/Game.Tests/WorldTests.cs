@@ -156,9 +156,11 @@ namespace Game.Tests
             Assert.Equal("A resurrection item was used, you survived", game.Text("Canvas/promptObj/promptTxt"));
             Assert.False(game.Active("Canvas/OverPanel"));
 
-            game = Saved(1, starving);
-            game.Run("wait 0.5");
+            // dying on the way to the Forest ends the walk at normal speed
+            game = new GameSession(1, save: GameSession.Saved(starving));
+            game.Run("click World/Forest", "click Canvas/MapExplainPanel/gotoBtnObj", "wait 0.5");
             Assert.Equal("You survived for 4 days", game.Text("Canvas/OverPanel/survivalDayTxt"));
+            Assert.Equal((1f, false), (Time.timeScale, game.People.isMoveProgress));
             Assert.False(PlayerPrefs.HasKey("KEY_HAVE_SURVIVAL_LIFE"));
             game.Run("click Canvas/OverPanel OnTryAgain", "wait 0.1");
             Assert.True(game.Active("Canvas/CharacterPanel"));
