@@ -63,6 +63,8 @@ public class UI_PlateItem : MonoBehaviour
 
     private void resetBtnShow()
     {
+        plateState.SetActive(false);
+        harvestState.SetActive(false);
         float startTime = DataManager.Instance.GetPlateStartTime(makePlate.ID);
         Debug.Log("Plate:" + makePlate.NameCN+" "+ startTime);
         if (startTime < TimeController.Instance.GetCurrentTime())
@@ -86,6 +88,16 @@ public class UI_PlateItem : MonoBehaviour
             {
                 plateBtnObj.GetComponent<Button>().interactable = false;
             }
+        }
+    }
+
+    // Closing the panel stops a running plant or harvest countdown with it: the time scale it
+    // raised is put back, and the next open shows the plant or harvest button again.
+    private void OnDisable()
+    {
+        if (plateState.activeSelf || harvestState.activeSelf)
+        {
+            Time.timeScale = 1f;
         }
     }
 

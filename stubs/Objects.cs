@@ -438,6 +438,15 @@ namespace UnityEngine
         {
             foreach (var co in EngineLoop.coroutines)
                 if (co.owner.gameObject == (object)go || IsUnder(co.owner.transform, go.transform)) co.done = true;
+            foreach (var mb in go.GetComponentsInChildren<MonoBehaviour>(true))
+                if (mb.awoken && !mb.destroyed && WasActive(mb.transform, go.transform)) Call(mb, "OnDisable");
+        }
+
+        /// <summary>Whether t was active before root went inactive: every object from t up to root is active itself.</summary>
+        private static bool WasActive(Transform t, Transform root)
+        {
+            for (; t != root; t = t.parentTF) if (!t.gameObject.activeSelf) return false;
+            return true;
         }
 
         internal static bool IsUnder(Transform t, Transform root)

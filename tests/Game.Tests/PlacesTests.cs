@@ -183,6 +183,12 @@ namespace Game.Tests
             var game = Enter("(2, -1.5, 0)", "Farm", "enterBtnObj", ("KEY_BACKPACK_0", "Seed,1,1,"), ("KEY_BACKPACK_1", "Water,2,1,"));
             Assert.Equal("Need: Seedx1,Waterx1", game.Text("Canvas/PlatePanel/PlateItem0/needTxt"));
             Assert.Contains("PlateItem1/plateBtnObj: [not interactable]", game.Show("Canvas/PlatePanel"));
+            // closing the panel while planting stops it at normal speed, with nothing taken
+            game.Run("click Canvas/PlatePanel/PlateItem0/plateBtnObj", "wait 1", "click Canvas/PlatePanel OnClosePlatePlaneClick");
+            Assert.Equal(1, Time.timeScale);
+            game.Run("click World/Farm", "click Canvas/MapExplainPanel/enterBtnObj");
+            Assert.False(game.Active("Canvas/PlatePanel/PlateItem0/plateState"));
+            Assert.Equal(new[] { "Seed,1", "Water,2" }, game.Backpack());
             game.Run("click Canvas/PlatePanel/PlateItem0/plateBtnObj", "wait 4");
             Assert.Equal(new[] { "Water,1" }, game.Backpack());
             game.Run("wait 55");
