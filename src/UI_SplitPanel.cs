@@ -36,8 +36,8 @@ public class UI_SplitPanel : MonoBehaviour {
     }
 
     public void OnChangeCountTxt() {
-        // float.Parse throws on empty or non-numeric text.
-        count = float.Parse(countInputTxt.text);
+        // Text that is not a number sets count to 0, and the clamp below raises it to 1.
+        float.TryParse(countInputTxt.text, out count);
         count = Mathf.Clamp(count, 1f, allCount - 1f);
         resetCountShow();
     }

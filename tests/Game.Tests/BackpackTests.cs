@@ -98,7 +98,7 @@ namespace Game.Tests
             g.Run("click " + S + " OnChangeCount 10");
             Assert.Equal("6", count.text);
             Assert.False(g.Get<Button>(S + "addCountBtn").interactable);
-            g.Run("set " + S + "countInputTxt 0", "click " + S + " OnChangeCountTxt");
+            g.Run("set " + S + "countInputTxt x", "click " + S + " OnChangeCountTxt");
             Assert.Equal("1", count.text);
             Assert.False(g.Get<Button>(S + "reduceCountBtn").interactable);
             g.Run("click " + S + "addCountBtn", "click " + S + "splitBtn");
