@@ -551,8 +551,8 @@ public class UI_WorkPanel : MonoBehaviour
     public void OnChangeCount(int change)
     {
         makeCount += change;
-        // The upper bound is the stack limit divided by output per batch: StackCount 20 and
-        // ProduceCount 4 allow 5 batches.
+        // The upper bound is the stack limit divided by output per batch, skills included:
+        // StackCount 20 and ProduceCount 4 allow 5 batches.
         makeCount = Mathf.Clamp(makeCount, 1, getMakeAddCount(manualIndex, selectIndex));
 
         makeCountIF.text = makeCount.ToString();
@@ -610,7 +610,7 @@ public class UI_WorkPanel : MonoBehaviour
                 // Integer division already truncates, so FloorToInt leaves the value unchanged; a
                 // ProduceCount of 0 throws.
                 return Mathf.FloorToInt(SingletonMonoBehaviour<ProductionManual>.Instance.manualFoods[sIndex].ProduceObject.GetComponent<BaseObject>().StackCount
-                    / SingletonMonoBehaviour<ProductionManual>.Instance.manualFoods[sIndex].ProduceCount);
+                    / getManual(mIndex, sIndex).ProduceCount);
             case 1:
                 return Mathf.FloorToInt(SingletonMonoBehaviour<ProductionManual>.Instance.manualEquipments[sIndex].ProduceObject.GetComponent<BaseObject>().StackCount
                    / SingletonMonoBehaviour<ProductionManual>.Instance.manualEquipments[sIndex].ProduceCount);
@@ -619,7 +619,7 @@ public class UI_WorkPanel : MonoBehaviour
                     / SingletonMonoBehaviour<ProductionManual>.Instance.manualWeapons[sIndex].ProduceCount);
             case 3:
                 return Mathf.FloorToInt(SingletonMonoBehaviour<ProductionManual>.Instance.manualMedicines[sIndex].ProduceObject.GetComponent<BaseObject>().StackCount
-                    / SingletonMonoBehaviour<ProductionManual>.Instance.manualMedicines[sIndex].ProduceCount);
+                    / getManual(mIndex, sIndex).ProduceCount);
             case 4:
                 return Mathf.FloorToInt(SingletonMonoBehaviour<ProductionManual>.Instance.manualNaturals[sIndex].ProduceObject.GetComponent<BaseObject>().StackCount
                     / SingletonMonoBehaviour<ProductionManual>.Instance.manualNaturals[sIndex].ProduceCount);

@@ -28,6 +28,10 @@ namespace Game.Tests
             game.Run(Work + "OnOpenWorkPanel", Work + "OnMakeTypeClick 0", Work + "OnItemClick Canvas/WorkPanel/FoodPanel/Food0", Work + "OnChangeCount 1");
             // the Chef's cooking doubles the output
             Assert.Equal("Need: Raw Meat x 2,Water x 2 | Produce:Steak x 4", game.Text("Canvas/WorkPanel/needResourcesTxt"));
+            // ten batches of two fill the stack of twenty
+            game.Run(Work + "OnChangeCount 20");
+            Assert.Equal("10", game.Get<InputField>("Canvas/WorkPanel/makeCountIF").text);
+            game.Run(Work + "OnChangeCount -8");
             game.Run("click Canvas/WorkPanel/reduceCountBtn", "click Canvas/WorkPanel/makeBtn", "wait 0.5");
             Assert.Equal(10, Time.timeScale);
             game.Run("wait 1");
