@@ -57,8 +57,9 @@ public class UI_SleepPanel : MonoBehaviour
 
         Time.timeScale =20;//加速时间
         sleepStateObj.SetActive(true);
-        // The stop button works only if the backpack holds at least one of the stop item.
-        stopSleepBtn.interactable = UI_GameCanvas.controller.BackpackPanel.IsHaveTheResource(stopSleepObj.GetComponent<BaseObject>().ID, 1,false);
+        // The stop button works only if the backpack holds the ten of the stop item that stopping
+        // takes.
+        stopSleepBtn.interactable = UI_GameCanvas.controller.BackpackPanel.IsHaveTheResource(stopSleepObj.GetComponent<BaseObject>().ID, 10,false);
         // Real seconds at normal speed; the countdown steps are measured in scaled time, so they
         // pass 20x faster.
         float allTime = sleepHours * TimeController.Instance.H1InGameToRealWorldInt;
