@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 10-15: the backpack, the equipment panel, splitting, breaking up and refitting.</summary>
+    /// <summary>The backpack, the equipment panel, splitting, breaking up and refitting.</summary>
     public class BackpackTests
     {
         const string B = "Canvas/BackpackPanel/", E = "Canvas/EquipmentPanel/", S = "Canvas/SplitPanel/", U = "Canvas/BreakUpPanel/", R = "Canvas/RemoldingWeaponsPanel/";

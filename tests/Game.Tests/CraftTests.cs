@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 16, 22, 23, 24 and 26: crafting, supply by ad, purchase, sleep and the editor exports.</summary>
+    /// <summary>Crafting, supply by ad, purchase, sleep and the editor exports.</summary>
     public class CraftTests
     {
         const string Work = "click Canvas/WorkPanel ";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Jobs 5-9: travel, exploring, running away, the stranger and death.</summary>
+    /// <summary>Travel, exploring, running away, the stranger and death.</summary>
     public class WorldTests
     {
         const string Log = "Canvas/ExporePanel/logTxt";
