@@ -69,7 +69,7 @@ public class UI_RemoldingWeaponsPanel : MonoBehaviour
             weaponPartItemObjs[2].SetActive(true);
             weaponPartItems[2].ResetGridItem(true);
         }
-        if ((weapon.weaponData.weaponPartTypeUses & (WeaponPart.Type)8) == (WeaponPart.Type)8)
+        if ((weapon.weaponData.weaponPartTypeUses & WeaponPart.Type.Stabilizer) == WeaponPart.Type.Stabilizer)
         {
             weaponPartItemObjs[3].SetActive(true);
             weaponPartItems[3].ResetGridItem(true);

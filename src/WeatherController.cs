@@ -42,7 +42,7 @@ public class WeatherController : MonoBehaviour
                 todayWeather = (Weather)Random.Range(0, weatherTemperatures.Length);
             }
             float hour = time.timeInDay / time.H1InGameToRealWorldInt;
-            return weatherTemperatures[(int)todayWeather] + temperatureSwing * Mathf.Cos((hour - 14f) / 24f * 2f * 3.14159265f);
+            return weatherTemperatures[(int)todayWeather] + temperatureSwing * Mathf.Cos((hour - 14f) / 24f * 2f * Mathf.PI);
         }
     }
 

@@ -67,6 +67,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = (float)System.Math.PI;
         public static float Clamp(float value, float min, float max)
         {
             if (value < min) value = min;
