@@ -15,7 +15,7 @@ public class AdsManager : MonoBehaviour
     /// <summary>
     /// 展示观看激励广告
     /// </summary>
-    public bool ShowRewardeAd()
+    public bool ShowRewardedAd()
     {
         // Returns false without showing anything when the placement is not ready, so callers can
         // tell the player no ad is available.

@@ -171,7 +171,7 @@ public class DataManager : SingletonMonoBehaviour<DataManager>
     /// <summary>
     /// 是否中毒，发烧
     /// </summary>
-    public People.AdditionalStatus GetAdditionalStateus()
+    public People.AdditionalStatus GetAdditionalStatus()
     {
         // The stored int is cast straight back to the enum, so reordering AdditionalStatus values
         // changes what old saves load as.
@@ -270,7 +270,7 @@ public class DataManager : SingletonMonoBehaviour<DataManager>
     public void SaveReceiveTaskIDs()
     {
         string data = string.Empty;
-        foreach (var id in TaskController.Instance.tasksDictionay.Keys)
+        foreach (var id in TaskController.Instance.tasksDictionary.Keys)
         {
             data += (id + ",");
         }

@@ -711,7 +711,7 @@ public class Map : MonoBehaviour
 
     public bool IsRightTimeEnter()
     {
-        return SingletonMonoBehaviour<TimeController>.Instance.IsRightime(this);
+        return SingletonMonoBehaviour<TimeController>.Instance.IsRightTime(this);
     }
 
     public void StartCoolingMap()

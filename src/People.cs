@@ -77,7 +77,7 @@ public class People : MonoBehaviour
         satiety = DataManager.Instance.GetSatiety();
         thirsty = DataManager.Instance.GetThirsty();
         fatigue = DataManager.Instance.GetFatigue();
-        additionalStatus = DataManager.Instance.GetAdditionalStateus();
+        additionalStatus = DataManager.Instance.GetAdditionalStatus();
         dogBow = DataManager.Instance.GetDogBow();
         goodEvilVaule = DataManager.Instance.GetGoodEvil();
         // The vehicle is loaded before CalculatePeopleParameters below, because speed and weight
@@ -85,7 +85,7 @@ public class People : MonoBehaviour
         currentVehicle = DataManager.Instance.GetUseVehicle();
         if (currentVehicle != null)
         {
-            UI_GameCanvas.controller.ResetVehivleState(true);
+            UI_GameCanvas.controller.ResetVehicleState(true);
             if (currentVehicle.vehicleData.GasObj != null)
             {
                 useVehicleGas = currentVehicle.vehicleData.GasObj.GetComponent<BaseObject>();
@@ -98,7 +98,7 @@ public class People : MonoBehaviour
         }
         else
         {
-            UI_GameCanvas.controller.ResetVehivleState(false);
+            UI_GameCanvas.controller.ResetVehicleState(false);
         }
         currentDog = DataManager.Instance.GetSaveDog();
         UI_GameCanvas.controller.ResetDogHouseState(currentDog == null ? false : true);
@@ -677,16 +677,16 @@ public class People : MonoBehaviour
         }
         if (attackValue > defense)
         {
-            float valueDefference = attackValue - defense;
-            if (valueDefference >= 50)  //当收到特别伤害，添加状态
+            float valueDifference = attackValue - defense;
+            if (valueDifference >= 50)  //当收到特别伤害，添加状态
             {
                 additionalStatus |= People.AdditionalStatus.Poisoning;
             }
-            if (valueDefference >= 30)
+            if (valueDifference >= 30)
             {
                 additionalStatus |= InflammationFlag;
             }
-            HP -= valueDefference;
+            HP -= valueDifference;
             string additionalStatusInfo = string.Empty;
             if (UnityEngine.Random.Range(0.0f, 1.0f) < enemyData.PeopleAdditionalProbability)
             {
@@ -702,8 +702,8 @@ public class People : MonoBehaviour
             }
             UI_GameCanvas.controller.ExporePanel.ShowReduceHP();
             UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.BeAttack,
-                "受到" + enemyData.NameCN + "攻击，血量减少" + valueDefference + additionalStatusInfo,
-                "Attack by " + enemyData.Name + " reduced HP by " + valueDefference + additionalStatusInfo);
+                "受到" + enemyData.NameCN + "攻击，血量减少" + valueDifference + additionalStatusInfo,
+                "Attack by " + enemyData.Name + " reduced HP by " + valueDifference + additionalStatusInfo);
         }
         else
         {
@@ -792,18 +792,18 @@ public class People : MonoBehaviour
         {
             return null;
         }
-        float distence = float.PositiveInfinity;
-        int idnex = 0;
+        float distance = float.PositiveInfinity;
+        int index = 0;
         // The strict less-than keeps the first enemy when distances are equal.
         for (int i = 0; i < enemys.Count; ++i)
         {
-            if (enemys[i].distanceToPlayer < distence)
+            if (enemys[i].distanceToPlayer < distance)
             {
-                distence = enemys[i].distanceToPlayer;
-                idnex = i;
+                distance = enemys[i].distanceToPlayer;
+                index = i;
             }
         }
-        return enemys[idnex];
+        return enemys[index];
     }
     //是否可以进行复杂操作
     public bool IsCanOperation()
@@ -866,7 +866,7 @@ public class People : MonoBehaviour
         isMoveProgress = false;
         if (currentVehicle != null)
         {
-            UI_GameCanvas.controller.ResetVehivleState(true);
+            UI_GameCanvas.controller.ResetVehicleState(true);
         }
     }
     //地图中移动()
@@ -904,7 +904,7 @@ public class People : MonoBehaviour
     {
         isMoveProgress = true;
         Time.timeScale = 15f;
-        UI_GameCanvas.controller.ResetVehivleState(false);
+        UI_GameCanvas.controller.ResetVehicleState(false);
         soundAudio.clip = UI_GameCanvas.controller.vechileSound;
         soundAudio.Play();
         Vector3 direction = (target - transform.position).normalized;
@@ -934,7 +934,7 @@ public class People : MonoBehaviour
         soundAudio.Stop();
         UI_GameCanvas.controller.MapExplainPanel.HideTargetFlag();
         UI_GameCanvas.controller.HideNoCtrlPrompt();
-        UI_GameCanvas.controller.ResetVehivleState(true);
+        UI_GameCanvas.controller.ResetVehicleState(true);
         isMoveProgress = false;
         UI_GameCanvas.controller.HideStopMoveBtn();
         Debug.Log("Vehicle Move Finish");
@@ -1013,7 +1013,7 @@ public class People : MonoBehaviour
         }
         if (IsCanOperation())
         {
-            currentVehicle.OutFromVehicl();
+            currentVehicle.OutFromVehicle();
             currentVehicle = null;
             useVehicleGas = null;
             this.resetMoveSpeed(1.0f);

@@ -67,7 +67,7 @@ public class PlateController : MonoBehaviour
         return true;
     }
 
-    public bool RedueceResource(Plate plate)
+    public bool ReduceResource(Plate plate)
     {
         if (!IsCanPlate(plate))
         {

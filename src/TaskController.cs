@@ -11,7 +11,7 @@ public class TaskController : MonoBehaviour
     [Header("有任务的地图")]
     public Map[] taskMaps;
 
-    public Dictionary<string, Task> tasksDictionay = new Dictionary<string, Task>();
+    public Dictionary<string, Task> tasksDictionary = new Dictionary<string, Task>();
 
     void Awake()
     {
@@ -30,7 +30,7 @@ public class TaskController : MonoBehaviour
                 {
                     if (getTaskKey(taskMaps[m], taskMaps[m].mapData.Tasks[t]) == keys[i])
                     {
-                        tasksDictionay[keys[i]] = taskMaps[m].mapData.Tasks[t];
+                        tasksDictionary[keys[i]] = taskMaps[m].mapData.Tasks[t];
                     }
                 }
             }
@@ -50,7 +50,7 @@ public class TaskController : MonoBehaviour
     public void ReceiveTask(Map map, Task task)
     {
         string key = getTaskKey(map, task);
-        tasksDictionay[key] = task;
+        tasksDictionary[key] = task;
         if (task.taskData.type == Task.Type.Kill)
         {
             for (int i = 0; i < task.taskData.Targets.Length; i++)
@@ -63,7 +63,7 @@ public class TaskController : MonoBehaviour
 
     public bool CheckTaskReceive(Map map, Task task)
     {
-        return tasksDictionay.ContainsKey(getTaskKey(map, task));
+        return tasksDictionary.ContainsKey(getTaskKey(map, task));
     }
 
     public bool IsCanFinishTask(Map map, Task task)
@@ -123,14 +123,14 @@ public class TaskController : MonoBehaviour
 
     public void GiveUpTask(string key)
     {
-        tasksDictionay.Remove(key);
+        tasksDictionary.Remove(key);
         DataManager.Instance.SaveReceiveTaskIDs();
     }
 
     //敌人被打死时记录击杀任务的数量
     public void OnEnemyDead(Enemy enemy)
     {
-        foreach (var pair in tasksDictionay)
+        foreach (var pair in tasksDictionary)
         {
             if (pair.Value.taskData.type != Task.Type.Kill)
             {

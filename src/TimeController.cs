@@ -96,7 +96,7 @@ public class TimeController : SingletonMonoBehaviour<TimeController>
     }
 
     //是否在地图的开放时间内
-    public bool IsRightime(Map map)
+    public bool IsRightTime(Map map)
     {
         int hour = GetHour();
         return hour >= map.mapData.LimitStart && hour < map.mapData.LimitEnd;

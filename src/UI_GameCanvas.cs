@@ -200,7 +200,7 @@ public class UI_GameCanvas : MonoBehaviour
         stopMoveBtn.gameObject.SetActive(false);
     }
 
-    public void ResetVehivleState(bool isShow)
+    public void ResetVehicleState(bool isShow)
     {
         vehicleStateObj.SetActive(isShow);
     }

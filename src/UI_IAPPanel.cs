@@ -32,7 +32,7 @@ public class UI_IAPPanel : MonoBehaviour
 
     public IAPItem[] IAPDatas;
 
-    private Map explortMap;
+    private Map exploreMap;
 
     public void OnIAPClick(int index)
     {
@@ -48,7 +48,7 @@ public class UI_IAPPanel : MonoBehaviour
         {
           
             int index = int.Parse(productIndex);
-            UI_GameCanvas.controller.ToBeFoundPanel.ShowIAPProductResources(explortMap, IAPDatas[index].ProductResources);
+            UI_GameCanvas.controller.ToBeFoundPanel.ShowIAPProductResources(exploreMap, IAPDatas[index].ProductResources);
             UI_GameCanvas.controller.OnOpenBlackPanel();
             UI_GameCanvas.controller.BackpackPanel.OnOpenBackpackPanel(false);
         }
@@ -62,7 +62,7 @@ public class UI_IAPPanel : MonoBehaviour
 
     public void OnShowIAPPanel(Map map)
     {
-        explortMap = map;
+        exploreMap = map;
         this.gameObject.SetActive(true);
         UI_GameCanvas.controller.TopPanel.ResetTopColorExplore();
 

@@ -253,8 +253,8 @@ public class UI_MapExplainPanel : MonoBehaviour
         {
             enterMapReduceEspecialObj();
             this.gameObject.SetActive(false);
-            exploreMap.GetComponent<Vehicle>().InToVehicl();
-            UI_GameCanvas.controller.ResetVehivleState(true);
+            exploreMap.GetComponent<Vehicle>().InToVehicle();
+            UI_GameCanvas.controller.ResetVehicleState(true);
         }
         else
         {

@@ -26,14 +26,14 @@ public class UI_PlateItem : MonoBehaviour
     public GameObject harvestState;
     public Image harvestDownTimeImg;
 
-    private Map explortMap;
+    private Map exploreMap;
 
     [HideInInspector]
     public PlateController.Plate makePlate;
 
     public void SetPlateItem(Map map, PlateController.Plate plate)
     {
-        explortMap = map;
+        exploreMap = map;
         makePlate = plate;
         needTxt.text = PlateController.Instance.GetPlateNeedsFormat(plate);
 
@@ -123,7 +123,7 @@ public class UI_PlateItem : MonoBehaviour
         }
         Time.timeScale = 1f;
         plateState.SetActive(false);
-        if (PlateController.Instance.RedueceResource(makePlate))
+        if (PlateController.Instance.ReduceResource(makePlate))
         {
             DataManager.Instance.SavePlateStartTime(makePlate.ID, TimeController.Instance.GetCurrentTime());
             DataManager.Instance.SaveGameData();
@@ -164,7 +164,7 @@ public class UI_PlateItem : MonoBehaviour
         harvestState.SetActive(false);
         harvestBtnObj.SetActive(false);
         plateBtnObj.SetActive(true);
-        UI_GameCanvas.controller.ToBeFoundPanel.ShowPlateAwardResources(explortMap, makePlate);
+        UI_GameCanvas.controller.ToBeFoundPanel.ShowPlateAwardResources(exploreMap, makePlate);
         UI_GameCanvas.controller.OnOpenBlackPanel();
         UI_GameCanvas.controller.BackpackPanel.OnOpenBackpackPanel(false);
         DataManager.Instance.SavePlateStartTime(makePlate.ID, float.PositiveInfinity);

@@ -43,7 +43,7 @@ public class UI_SleepPanel : MonoBehaviour
         // Sleeping is refused while the character is still moving.
         if (!CareerController.Instance.people.isMoveProgress)
         {
-            sleepCoroutine =  StartCoroutine(IE_sleepDownTim());
+            sleepCoroutine =  StartCoroutine(IE_sleepDownTime());
         }
         else
         {
@@ -53,7 +53,7 @@ public class UI_SleepPanel : MonoBehaviour
         }
     }
 
-    private System.Collections.IEnumerator IE_sleepDownTim() {
+    private System.Collections.IEnumerator IE_sleepDownTime() {
 
         Time.timeScale =20;//加速时间
         sleepStateObj.SetActive(true);

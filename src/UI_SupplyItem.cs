@@ -16,10 +16,10 @@ public class UI_SupplyItem : MonoBehaviour {
 
     private UI_SupplyPanel.Supply supply;
 
-    private Map explortMap;
+    private Map exploreMap;
 
     public void SetSupplyItem(Map map, UI_SupplyPanel.Supply s) {
-        explortMap = map;
+        exploreMap = map;
         supply = s;
 
         if (LocalizationManager.instance.IsChinese())
@@ -67,7 +67,7 @@ public class UI_SupplyItem : MonoBehaviour {
     }
 
     public void GetAward() {
-        UI_GameCanvas.controller.ToBeFoundPanel.ShowSupplyAwardResources(explortMap, supply);
+        UI_GameCanvas.controller.ToBeFoundPanel.ShowSupplyAwardResources(exploreMap, supply);
         UI_GameCanvas.controller.OnOpenBlackPanel();
         UI_GameCanvas.controller.BackpackPanel.OnOpenBackpackPanel(false);
 

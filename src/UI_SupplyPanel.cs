@@ -34,7 +34,7 @@ public class UI_SupplyPanel : MonoBehaviour {
         Debug.Log("video from:"+str);
         if ("NULL".Equals(str))
         {
-            if (AdsManager.Instances.ShowRewardeAd())
+            if (AdsManager.Instances.ShowRewardedAd())
             {
                 //广告能够展示
             }

@@ -17,7 +17,7 @@ public class UI_TaskItem : MonoBehaviour {
     public GameObject targetObjEN;
     public GameObject targetObjCN; 
 
-    private Map explortMap;
+    private Map exploreMap;
     private Task currentTask;
 
     public void SetTaskItem4ReceiveTaskList(string key,Task task) {
@@ -31,7 +31,7 @@ public class UI_TaskItem : MonoBehaviour {
     public void SetTaskItem(Map map, Task task) {
         currentTask = task;
         if (map != null) {
-            explortMap = map;
+            exploreMap = map;
             resetTakeBts(map, task);
             // On a map's list a task cannot be dropped; that is only possible from the taken-task
             // list.
@@ -212,13 +212,13 @@ public class UI_TaskItem : MonoBehaviour {
     public void OnReceiveTaskClick(Task task) {
         Debug.Log("领取：" + task.taskData.NameCN);
         // After taking a task, the buttons are refreshed so the row shows turn-in instead of take.
-        TaskController.Instance.ReceiveTask(explortMap, task);
-        resetTakeBts(explortMap, task);
+        TaskController.Instance.ReceiveTask(exploreMap, task);
+        resetTakeBts(exploreMap, task);
     }
 
     public void OnSubmitTaskClick(Task task) {
         Debug.Log("提交：" + task.taskData.NameCN);
-        TaskController.Instance.SubmitTask(explortMap, task);
+        TaskController.Instance.SubmitTask(exploreMap, task);
         // Turning in a task can change other rows, so all rows on the panel are refreshed.
         UI_GameCanvas.controller.TaskPanel.ResetAllTaskState();
 
@@ -226,7 +226,7 @@ public class UI_TaskItem : MonoBehaviour {
     }
 
     public void RestTaskBtn() {
-        resetTakeBts(explortMap, currentTask);
+        resetTakeBts(exploreMap, currentTask);
     }
 
 

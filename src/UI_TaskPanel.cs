@@ -30,7 +30,7 @@ public class UI_TaskPanel : MonoBehaviour {
     }
 
     public void OnTaskOpenClick() {
-        OpenTaskPanel(TaskController.Instance.tasksDictionay);
+        OpenTaskPanel(TaskController.Instance.tasksDictionary);
     }
 
     public void OpenTaskPanel(Map map) {

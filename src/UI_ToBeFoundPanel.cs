@@ -40,7 +40,7 @@ public class UI_ToBeFoundPanel : MonoBehaviour
 
     private float initMarketValue;
     private bool isChinese;
-    private Coroutine checkExchage;
+    private Coroutine checkExchange;
 
     public void OnCloseClick()
     {
@@ -343,7 +343,7 @@ public class UI_ToBeFoundPanel : MonoBehaviour
         // against.
         initMarketValue = getAllItemsValue();
 
-        checkExchage = StartCoroutine(IE_checkExchageResult());
+        checkExchange = StartCoroutine(IE_checkExchangeResult());
     }
 
     public void OnExchangeClick()
@@ -383,7 +383,7 @@ public class UI_ToBeFoundPanel : MonoBehaviour
     /// Runs until the component stops it, checking every 0.3 seconds; at 130% or more of the
     /// opening value it shows the generous message.
     /// </summary>
-    private IEnumerator IE_checkExchageResult()
+    private IEnumerator IE_checkExchangeResult()
     {
         if (isChinese)
         {
@@ -725,7 +725,7 @@ public class UI_ToBeFoundPanel : MonoBehaviour
             {
                 CareerController.Instance.people.ExitVehicle();
                 OnCloseClick();
-                UI_GameCanvas.controller.ResetVehivleState(false);
+                UI_GameCanvas.controller.ResetVehicleState(false);
             }
         }
         else
@@ -838,8 +838,7 @@ public class UI_ToBeFoundPanel : MonoBehaviour
 
     private Vector3 getShowInfoPanelPosition(int index)
     {
-        Vector3 spawnPosi = items[index].transform.position + new Vector3(0, 1.2f, 0);
-        return spawnPosi;
+        return items[index].transform.position + new Vector3(0, 1.2f, 0);
     }
 
     /// <summary>

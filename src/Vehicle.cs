@@ -15,7 +15,7 @@ public class Vehicle : MonoBehaviour
 
     public Data vehicleData;
 
-    public void InToVehicl()
+    public void InToVehicle()
     {
         // Hidden only when EnterVehicle accepts the vehicle; otherwise it stays in the world.
         if (CareerController.Instance.people.EnterVehicle(this))
@@ -24,7 +24,7 @@ public class Vehicle : MonoBehaviour
         }
     }
 
-    public void OutFromVehicl()
+    public void OutFromVehicle()
     {
         gameObject.SetActive(true);
         transform.position = CareerController.Instance.people.transform.position + new Vector3(0, 1, 0);
