@@ -146,7 +146,7 @@ public class Enemy : MonoBehaviour
     private void dead()
     {
         // Log entries carry Chinese and English text; the language is chosen by the panel.
-        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.EnemyDied, enemyData.NameCN + " 被打死了！", enemyData.Name + " is Dead!");
+        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.EnemyDied, enemyData.NameCN + " 被打死了！", enemyData.Name + " is Dead!");
 
         Debug.Log("Kill "+enemyData.Name);
         //击杀后 掉落资源
@@ -156,7 +156,7 @@ public class Enemy : MonoBehaviour
             if(Random.Range(0f,1f) < enemyData.DropResources[a].probability)
             {
                 exploreMap.AddResourceToFound(enemyData.DropResources[a].dropObj, enemyData.DropResources[a].count);
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindResource,"发现："  + enemyData.DropResources[a].dropObj.GetComponent<BaseObject>().NameCN + "x" + enemyData.DropResources[a].count,"Find:" + enemyData.DropResources[a].dropObj.GetComponent<BaseObject>().NameEN + "x" + enemyData.DropResources[a].count);
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindResource,"发现："  + enemyData.DropResources[a].dropObj.GetComponent<BaseObject>().NameCN + "x" + enemyData.DropResources[a].count,"Find:" + enemyData.DropResources[a].dropObj.GetComponent<BaseObject>().NameEN + "x" + enemyData.DropResources[a].count);
             }
         }
 
@@ -186,23 +186,23 @@ public class Enemy : MonoBehaviour
         switch(weaponType)
         {
             case Weapon.Type.PrimaryWeapon:
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.Attack, "使用主武器攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Primary Weapon Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.Attack, "使用主武器攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Primary Weapon Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));
                 break;
 
             case Weapon.Type.SecondWeapon:
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.Attack, "使用副武器攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Second Weapon Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));                            
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.Attack, "使用副武器攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Second Weapon Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));                            
                 break;
 
             case Weapon.Type.MeleeWeapon:
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.Attack, "使用近战武器攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Mellee Weapon Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.Attack, "使用近战武器攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Mellee Weapon Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));
                 break;
 
             case Weapon.Type.Hand:
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.Attack, "徒手攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Bare Hands Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.Attack, "徒手攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Bare Hands Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));
                 break;
 
             case Weapon.Type.Throw:
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.Attack, "投掷攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Throw Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.Attack, "投掷攻击，"+enemyData.NameCN+"血量减少" + reduceHp.ToString("F2"), "Throw Attack,"+enemyData.Name+ "reduce HP " +reduceHp.ToString("F2"));
                 break;
 
         }

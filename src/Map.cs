@@ -219,7 +219,7 @@ public class Map : MonoBehaviour
     }
     IEnumerator IE_ExploreMap()
     {
-        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.StartEnd, "开始探索地图！", "Explore start!");
+        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.StartEnd, "开始探索地图！", "Explore start!");
         // The enemy chance is fixed once at the start of the run. Difficulty and daylight changes
         // made during the run do not affect it. Simple scales it by 0.8, Difficult by 1.2, and
         // Normal leaves it as is; daylight then multiplies by 1.3.
@@ -273,7 +273,7 @@ public class Map : MonoBehaviour
         // started. Any stranger resources found after this point are still added to
         // triggerFindresources.
         exploreFinish(true);
-        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.StartEnd, "地图探索完成", "Explore finish!");
+        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.StartEnd, "地图探索完成", "Explore finish!");
         exploreOtherPeopleEvent();
     }
     public void ExploreFail()
@@ -283,9 +283,9 @@ public class Map : MonoBehaviour
         // player has died.
         StopCoroutine(IEExploreMap);
         exploreFinish(false);
-        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.StartEnd, "你死了，探索失败", "You dead explore fail!");
+        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.StartEnd, "你死了，探索失败", "You dead explore fail!");
     }
-    void exploreFinish(bool result,bool isGetAllFoundResouces = true)
+    void exploreFinish(bool result,bool isGetAllFoundResources = true)
     {
         exploreResult = result;
         CareerController.Instance.people.LeaveMap();
@@ -304,7 +304,7 @@ public class Map : MonoBehaviour
         {
             // This branch is only taken when the player runs away. The run still counts as a
             // success, but only some of the found resource kinds are kept.
-            if (!isGetAllFoundResouces)
+            if (!isGetAllFoundResources)
             {
                 List<ResourcesToBeFound> canGetRe = new List<ResourcesToBeFound>();
                 for (int i = 0; i < triggerFindresources.Count; i++)
@@ -339,11 +339,11 @@ public class Map : MonoBehaviour
     public void ImmediatelyStopExplore()
     {
         Debug.Log("Run Away,Explore Fail!");
-        // Running away passes result true with isGetAllFoundResouces false, so exploreFinish keeps
+        // Running away passes result true with isGetAllFoundResources false, so exploreFinish keeps
         // only part of what was found.
         StopCoroutine(IEExploreMap);
         exploreFinish(true, false);
-        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.StartEnd, "你仓皇的逃跑了，遗失了部分资源！", "You went away, lost some of the resources!");
+        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.StartEnd, "你仓皇的逃跑了，遗失了部分资源！", "You went away, lost some of the resources!");
     }
     void enemyEvent()
     {
@@ -376,12 +376,12 @@ public class Map : MonoBehaviour
                         triggerEnemys.Add(enemy);
                         if (isReduce)
                         {
-                            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindEnemy, "发现：" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.NameCN + " 并且消耗 " + needNameCn + "x" + count, "Find:" +
+                            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindEnemy, "发现：" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.NameCN + " 并且消耗 " + needNameCn + "x" + count, "Find:" +
                             enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.Name + " and consume " + needNameEn + "x" + count);
                         }
                         else
                         {
-                            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindEnemy, "发现：" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.NameCN, "Find:" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.Name);
+                            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindEnemy, "发现：" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.NameCN, "Find:" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.Name);
                         }
                         isFoundSomething = true;
                     }
@@ -390,7 +390,7 @@ public class Map : MonoBehaviour
                         // If the required item is missing, the enemy is only logged and is not
                         // spawned. isFoundSomething stays false, so "nothing found" is logged as
                         // well.
-                        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindEnemy, "发现：" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.NameCN + " 但是需要 " + needNameCn + "x" + count, "Find:" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.Name + " but need " + needNameEn + "x" + count);
+                        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindEnemy, "发现：" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.NameCN + " 但是需要 " + needNameCn + "x" + count, "Find:" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.Name + " but need " + needNameEn + "x" + count);
                     }
                 }
                 else
@@ -402,7 +402,7 @@ public class Map : MonoBehaviour
                     enemy.InitEnemy(enemyToBe.foundDistance + Mathf.Max(CareerController.Instance.people.additionalSightDistance,
                         CareerController.Instance.people.GetDogWarningDistance()), this, CareerController.Instance.people);
                     triggerEnemys.Add(enemy);
-                    UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindEnemy, "发现：" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.NameCN, "Find:" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.Name);
+                    UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindEnemy, "发现：" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.NameCN, "Find:" + enemyToBe.enmeyObj.GetComponent<Enemy>().enemyData.Name);
                     isFoundSomething = true;
                 }
                 break;
@@ -410,7 +410,7 @@ public class Map : MonoBehaviour
         }
         if (!isFoundSomething)
         {
-            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.NoThink, "什么也没有发现！", "Nothink find!");
+            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.NoThink, "什么也没有发现！", "Nothink find!");
         }
     }
     void exploreEvent()
@@ -462,42 +462,42 @@ public class Map : MonoBehaviour
             probability *= (1 + CareerController.Instance.people.peopleData.Lucky / 10f);
             if (UnityEngine.Random.Range(0f, 1f) < probability) 
             {
-                ResourcesToBeFound resouceFound = mapData.ResourcesToBeFounds[i];
-                if (resouceFound.specialObject.specialObj != null && resouceFound.specialObject.specialObj.GetComponent<BaseObject>() != null)
+                ResourcesToBeFound resourceFound = mapData.ResourcesToBeFounds[i];
+                if (resourceFound.specialObject.specialObj != null && resourceFound.specialObject.specialObj.GetComponent<BaseObject>() != null)
                 {
-                    string needId = resouceFound.specialObject.specialObj.GetComponent<BaseObject>().ID;
-                    string needNameEn = resouceFound.specialObject.specialObj.GetComponent<BaseObject>().NameEN;
-                    string needNameCn = resouceFound.specialObject.specialObj.GetComponent<BaseObject>().NameCN;
-                    float count = resouceFound.specialObject.needCount;
-                    bool isReduce = resouceFound.specialObject.isSpecialObjReduce;
+                    string needId = resourceFound.specialObject.specialObj.GetComponent<BaseObject>().ID;
+                    string needNameEn = resourceFound.specialObject.specialObj.GetComponent<BaseObject>().NameEN;
+                    string needNameCn = resourceFound.specialObject.specialObj.GetComponent<BaseObject>().NameCN;
+                    float count = resourceFound.specialObject.needCount;
+                    bool isReduce = resourceFound.specialObject.isSpecialObjReduce;
                     if (UI_GameCanvas.controller.BackpackPanel.IsHaveTheResource(needId, count, isReduce))
                     {
                         // Index i is valid here only because triggerFindresources was built in
                         // config order by StartExploreMap.
-                        triggerFindresources[i].count += resouceFound.count;
+                        triggerFindresources[i].count += resourceFound.count;
                         if (isReduce)
                         {
-                            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindResource, "发现：" + resouceFound.resourceObj.GetComponent<BaseObject>().NameCN + "x" + resouceFound.count + " 并且消耗 " + needNameCn + "x" + count, "Find:" +
-                            resouceFound.resourceObj.GetComponent<BaseObject>().NameEN + "x" + resouceFound.count + " and consume " + needNameEn + "x" + count);
+                            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindResource, "发现：" + resourceFound.resourceObj.GetComponent<BaseObject>().NameCN + "x" + resourceFound.count + " 并且消耗 " + needNameCn + "x" + count, "Find:" +
+                            resourceFound.resourceObj.GetComponent<BaseObject>().NameEN + "x" + resourceFound.count + " and consume " + needNameEn + "x" + count);
                         }
                         else
                         {
-                            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindResource, "发现：" + resouceFound.resourceObj.GetComponent<BaseObject>().NameCN + "x" + resouceFound.count, "Find:" +
-                            resouceFound.resourceObj.GetComponent<BaseObject>().NameEN + "x" + resouceFound.count);
+                            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindResource, "发现：" + resourceFound.resourceObj.GetComponent<BaseObject>().NameCN + "x" + resourceFound.count, "Find:" +
+                            resourceFound.resourceObj.GetComponent<BaseObject>().NameEN + "x" + resourceFound.count);
                         }
                         isFoundSomething = true;
                     }
                     else
                     {
-                        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindResource, "发现：" + resouceFound.resourceObj.GetComponent<BaseObject>().NameCN + " 但是需要 " + needNameCn + "x" + count, "Find:" +
-                        resouceFound.resourceObj.GetComponent<BaseObject>().NameEN + " but need " + needNameEn + "x" + count);
+                        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindResource, "发现：" + resourceFound.resourceObj.GetComponent<BaseObject>().NameCN + " 但是需要 " + needNameCn + "x" + count, "Find:" +
+                        resourceFound.resourceObj.GetComponent<BaseObject>().NameEN + " but need " + needNameEn + "x" + count);
                     }
                 }
                 else
                 {
-                    triggerFindresources[i].count += resouceFound.count;
-                    UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.FindResource, "发现：" + resouceFound.resourceObj.GetComponent<BaseObject>().NameCN + "x" + resouceFound.count, "Find:" +
-                        resouceFound.resourceObj.GetComponent<BaseObject>().NameEN + "x" + resouceFound.count);
+                    triggerFindresources[i].count += resourceFound.count;
+                    UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.FindResource, "发现：" + resourceFound.resourceObj.GetComponent<BaseObject>().NameCN + "x" + resourceFound.count, "Find:" +
+                        resourceFound.resourceObj.GetComponent<BaseObject>().NameEN + "x" + resourceFound.count);
                     isFoundSomething = true;
                 }
                 // At most one resource is found per tick; the first entry whose roll passes wins.
@@ -506,7 +506,7 @@ public class Map : MonoBehaviour
         }
         if (!isFoundSomething)
         {
-            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.NoThink, "什么也没有发现！", "Nothink find!");
+            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.NoThink, "什么也没有发现！", "Nothink find!");
         }
     }
     void exploreContainerEvent()
@@ -533,22 +533,22 @@ public class Map : MonoBehaviour
                     {
                         if (isReduce)
                         {
-                            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + containerFound.NameCN + " 并且消耗了 " + needNameCn + "x" + count + " 才打开", "Find:" + containerFound.Name + " and consume " + needNameEn + "x" + count + " to open");
+                            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + containerFound.NameCN + " 并且消耗了 " + needNameCn + "x" + count + " 才打开", "Find:" + containerFound.Name + " and consume " + needNameEn + "x" + count + " to open");
                         }
                         else
                         {
-                            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + containerFound.NameCN + " 并且使用了 " + needNameCn + " 才打开", "Find:" + containerFound.Name + " and use " + needNameEn + " to open");
+                            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + containerFound.NameCN + " 并且使用了 " + needNameCn + " 才打开", "Find:" + containerFound.Name + " and use " + needNameEn + " to open");
                         }
                         openContainerFound(containerFound.resourcesToBeFounds);
                     }
                     else
                     {
-                        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + containerFound.NameCN + " 但是需要 " + needNameCn + " 才能打开", "Find:" + containerFound.Name + " but need " + needNameEn + " to open");
+                        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + containerFound.NameCN + " 但是需要 " + needNameCn + " 才能打开", "Find:" + containerFound.Name + " but need " + needNameEn + " to open");
                     }
                 }
                 else
                 {
-                    UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + containerFound.NameCN + " 并打开", "Find:" + containerFound.Name + " and open");
+                    UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + containerFound.NameCN + " 并打开", "Find:" + containerFound.Name + " and open");
                     openContainerFound(containerFound.resourcesToBeFounds);
                 }
                 break;
@@ -576,18 +576,18 @@ public class Map : MonoBehaviour
                     // PlunderOtherPeople.
                     if(isReduce)
                     {
-                        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "遇见：" + otherPeopleFound.NameCN + " 需要 " + needNameCn + "x" + count, "Meet:" + otherPeopleFound.Name + " and need " + needNameEn + "x" + count);
+                        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "遇见：" + otherPeopleFound.NameCN + " 需要 " + needNameCn + "x" + count, "Meet:" + otherPeopleFound.Name + " and need " + needNameEn + "x" + count);
                         UI_GameCanvas.controller.GivePanel.ShowGivePanel(otherPeopleFound, this);
                     }
                     else
                     {
-                        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "遇见：" + otherPeopleFound.NameCN + " 查看 " + needNameCn, "Meet:" + otherPeopleFound.Name + " and check " + needNameEn);
+                        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "遇见：" + otherPeopleFound.NameCN + " 查看 " + needNameCn, "Meet:" + otherPeopleFound.Name + " and check " + needNameEn);
                         openContainerFound(otherPeopleFound.resourcesToBeFounds);
                     }
                 }
                 else
                 {
-                    UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "遇见：" + otherPeopleFound.NameCN, "Meet:" + otherPeopleFound.Name);
+                    UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "遇见：" + otherPeopleFound.NameCN, "Meet:" + otherPeopleFound.Name);
                     openContainerFound(otherPeopleFound.resourcesToBeFounds);
                 }
                 break;
@@ -609,24 +609,24 @@ public class Map : MonoBehaviour
             float count = found.specialObject.needCount;
             if (UI_GameCanvas.controller.BackpackPanel.IsHaveTheResource(needId, count, true))
             {
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "给予 " + found.NameCN + " " + needNameCn + "x" + count + " 获得善恶值" + found.getGoodEvil, "Give " + found.Name + " " + needNameEn + "x" + count + " Get good and evil " + found.getGoodEvil);
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "给予 " + found.NameCN + " " + needNameCn + "x" + count + " 获得善恶值" + found.getGoodEvil, "Give " + found.Name + " " + needNameEn + "x" + count + " Get good and evil " + found.getGoodEvil);
                 CareerController.Instance.people.ResetGoodEvil(found.getGoodEvil);
                 openContainerFound(found.resourcesToBeFounds);
             }
             else
             {
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "没有他需要的 " + needNameCn + "x" + count , "Not have he need " + needNameEn + "x" + count);
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "没有他需要的 " + needNameCn + "x" + count , "Not have he need " + needNameEn + "x" + count);
             }
         }
         else
         {
-            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "你拒绝了他", "You turned him down");
+            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "你拒绝了他", "You turned him down");
         }
     }
 
     public void PlunderOtherPeople(OtherPeopleBeFound found)
     {
-        UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "劫掠 " + found.NameCN + " 减少善恶值" + found.getGoodEvil, "Plunder " + found.Name + " Reduce good and evil " + found.getGoodEvil);
+        UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "劫掠 " + found.NameCN + " 减少善恶值" + found.getGoodEvil, "Plunder " + found.Name + " Reduce good and evil " + found.getGoodEvil);
         CareerController.Instance.people.ResetGoodEvil(-found.getGoodEvil);
         // Plundering always lowers good/evil by getGoodEvil, but the loot only drops half the
         // time.
@@ -636,7 +636,7 @@ public class Map : MonoBehaviour
         }
         else
         {
-            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "劫掠失败，他逃脱了", "He escaped by the failure of the looting");
+            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "劫掠失败，他逃脱了", "He escaped by the failure of the looting");
         }
     }
 
@@ -672,15 +672,15 @@ public class Map : MonoBehaviour
         {
             if (UnityEngine.Random.Range(0f, 1f) < founds[i].probability)
             {
-                ResourcesToBeFound resouceFound = founds[i];
-                AddResourceToFound(resouceFound.resourceObj, resouceFound.count);
-                UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + resouceFound.resourceObj.GetComponent<BaseObject>().NameCN + "x" + resouceFound.count, "Get:" + resouceFound.resourceObj.GetComponent<BaseObject>().NameEN + "x" + resouceFound.count);
+                ResourcesToBeFound resourceFound = founds[i];
+                AddResourceToFound(resourceFound.resourceObj, resourceFound.count);
+                UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "找到：" + resourceFound.resourceObj.GetComponent<BaseObject>().NameCN + "x" + resourceFound.count, "Get:" + resourceFound.resourceObj.GetComponent<BaseObject>().NameEN + "x" + resourceFound.count);
                 isFoundSomething = true;
             }
         }
         if (!isFoundSomething)
         {
-            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.ContainerFound, "可惜什么也没有获得！", "Unfortunately, nothing was get!");
+            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.ContainerFound, "可惜什么也没有获得！", "Unfortunately, nothing was get!");
         }
     }
     /// <summary>

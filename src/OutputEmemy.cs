@@ -86,19 +86,19 @@ public class OutputEmemy : MonoBehaviour
         arrText=File.ReadAllLines(path);
         for (int i = 0; i < prefabs.Count; i++)
         {
-            string[] arrDate = arrText[i + 1].Split(' ');
+            string[] arrData = arrText[i + 1].Split(' ');
             // Changes are written into enemyData on the prefab component; whether the editor saves
             // them depends on how the asset is handled.
             Enemy.Data data = prefabs[i].GetComponent<Enemy>().enemyData;
             // float.Parse follows the current culture, so a file written with one decimal
             // separator may not parse under another.
-            data.HP = float.Parse(arrDate[0]);
-            data.Defense = float.Parse(arrDate[1]);
-            data.Attack = float.Parse(arrDate[2]);
-            data.MoveSpeed = float.Parse(arrDate[3]);
-            data.AttackDistance =float.Parse(arrDate[4]);
-            data.AttackInterval = float.Parse(arrDate[5]);
-            data.PeopleAdditionalProbability = float.Parse(arrDate[6]);
+            data.HP = float.Parse(arrData[0]);
+            data.Defense = float.Parse(arrData[1]);
+            data.Attack = float.Parse(arrData[2]);
+            data.MoveSpeed = float.Parse(arrData[3]);
+            data.AttackDistance =float.Parse(arrData[4]);
+            data.AttackInterval = float.Parse(arrData[5]);
+            data.PeopleAdditionalProbability = float.Parse(arrData[6]);
         }
 
         Debug.Log("Reset Finish!");

@@ -82,14 +82,14 @@ public class OutputEquipment : MonoBehaviour
         arrText=File.ReadAllLines(path);
         for (int i = 0; i < prefabs.Count; i++)
         {
-            string[] arrDate = arrText[i + 1].Split(' ');
+            string[] arrData = arrText[i + 1].Split(' ');
             Equipment.Data data = prefabs[i].GetComponent<Equipment>().equipmentData;
-            data.Defense = float.Parse(arrDate[0]);
-            data.Warm = float.Parse(arrDate[1]);
+            data.Defense = float.Parse(arrData[0]);
+            data.Warm = float.Parse(arrData[1]);
             // The grid column must be an integer, or int.Parse throws.
-            data.AdditionalGrid = int.Parse(arrDate[2]);
-            data.AdditionalMoveSpeed = float.Parse(arrDate[3]);
-            data.AdditionalSightDistance = float.Parse(arrDate[4]);
+            data.AdditionalGrid = int.Parse(arrData[2]);
+            data.AdditionalMoveSpeed = float.Parse(arrData[3]);
+            data.AdditionalSightDistance = float.Parse(arrData[4]);
         }
 
         Debug.Log("Reset Finish!");

@@ -701,13 +701,13 @@ public class People : MonoBehaviour
                 }
             }
             UI_GameCanvas.controller.ExporePanel.ShowReduceHP();
-            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.BeAttack,
+            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.BeAttack,
                 "受到" + enemyData.NameCN + "攻击，血量减少" + valueDifference + additionalStatusInfo,
                 "Attack by " + enemyData.Name + " reduced HP by " + valueDifference + additionalStatusInfo);
         }
         else
         {
-            UI_GameCanvas.controller.ExporePanel.AddTiggerEvent(UI_ExplorePanel.LogType.BeAttack, "受到" + enemyData.NameCN + "攻击，没有造成伤害",
+            UI_GameCanvas.controller.ExporePanel.AddTriggerEvent(UI_ExplorePanel.LogType.BeAttack, "受到" + enemyData.NameCN + "攻击，没有造成伤害",
             "Attack by " + enemyData.Name + "no reduced HP");
         }
         // Equipment wear uses the raw attack, so gear wears even when defense blocks all damage.

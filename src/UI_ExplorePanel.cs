@@ -109,7 +109,7 @@ public class UI_ExplorePanel : MonoBehaviour
         reduceHPObj.SetActive(false);
     }
 
-    public void AddTiggerEvent(LogType type, string cn, string en)
+    public void AddTriggerEvent(LogType type, string cn, string en)
     {
         Map.TriggerEventLog log = new Map.TriggerEventLog();
         log.triggerTime = TimeController.Instance.GetTimePrint();
